@@ -1,0 +1,181 @@
+using System;
+using System.Collections.Generic;
+using EPIS;
+using System.Windows.Forms;
+using System.IO;
+
+namespace EPservis
+{
+    /// <summary>
+    /// Writes files into one flash-disk section. Each section spans 16 chips, from cast*16 to
+    /// cast*16+15.
+    /// </summary>
+    public class FormDvojityPrubehNahrajSoubory : FormDvojityPrubehAbstract
+    {
+        private string[] soubory;
+        private byte chip = 48;
+        private byte endchip = 63;
+
+        public FormDvojityPrubehNahrajSoubory(string[] soubory, Ebios ebios, ParametryEpis parametryEpis, NacteneKonstanty nac, CastiFlashdisku cast)
+            : base(ebios, parametryEpis, nac)
+        {
+            this.soubory = soubory;
+            // DiskA starts at chip 1 rather than 0. The end chip still follows the 16-chip rule.
+            if (cast == CastiFlashdisku.DiskA) chip = 1;
+            else chip = (byte)((byte)cast * 16);
+            
+            // For example, DiskB (1) gives chip 16 and endchip 31.
+            endchip = (byte)(((byte)cast + 1) * 16 - 1);
+        }
+
+        /// <summary>
+        /// The overall progress advances by one per file, and the per-file progress resets after
+        /// each file. The result is the AND of all the file results.
+        /// </summary>
+        public override bool Start()
+        {
+            bool ret = true;
+            this.RozsahCelkovy = soubory.Length;
+
+            for(int i = 0; i < soubory.Length; i++)
+            {
+                ZobrazText = nacKonst.FLASHDISK_NAHRAVANI_SOUBORU + Path.GetFileNameWithoutExtension(soubory[i]);
+                ret &= NahrajSouborFlashDisku(soubory[i]);                
+                this.AktualniStavCelkovy++;
+                this.AktualniStavPrubezny = 0;
+            }
+
+            return ret;
+        }
+
+        /// <summary>
+        /// Stores the file in 496-byte blocks. Each block takes a free slot found in a 510-byte
+        /// menu read from address 1 of each chip. The blocks are linked by index, and the chain
+        /// ends with 0xFFFF.
+        /// </summary>
+        private bool NahrajSouborFlashDisku(string cesta)
+        {
+            FileInfo chipinfo = new FileInfo(cesta);
+            FileStream fstream = new FileStream(cesta, FileMode.Open);
+            // This is the number of whole 496-byte blocks, so a partial last block is not counted
+            // in the progress range.
+            this.RozsahPrubezny = (int)(chipinfo.Length / 496);            
+            
+            try
+            {
+                int fLenght = (int)chipinfo.Length;
+                BinaryReader br = new BinaryReader(fstream);
+                ushort menuAdr = 0;
+                ushort index = 0;
+                byte actchip = chip;
+                ushort menuOldAdr = 0xffff;
+                byte pom = 0;
+                byte[] section = new byte[496];
+                ushort offset = 0;
+                byte[] menu = new byte[510];
+                ushort bytesread = (ushort)br.Read(section, 0, 496);
+                ebios.ReadMem(chip, 0x0001, 510, ref menu);
+
+                while (bytesread > 0)
+                {
+                    fLenght -= bytesread;
+
+                    // From the second block on, the current index is written into the previous
+                    // entry's link field at menuAdr+2.
+                    if (index > 0)
+                    {
+                        ushort uidAdr = (ushort)(menuAdr + 2);
+                        byte[] uidata = new byte[] { (byte)(index >> 8), (byte)index };
+                        ebios.WriteMem(chip, uidAdr, 2, uidata);
+                    }
+
+                    //tohle je koleno no ale je to sicj jen disk
+                    while (chip < endchip)
+                    {
+                        if (offset >= menu.Length)
+                        {
+                            chip++;
+                            actchip++;
+                            offset = 0;
+                            ebios.ReadMem(chip, 0x0001, 510, ref menu);
+                        }
+                        
+                        for (; offset < menu.Length; offset += 2)
+                        {
+                            // A menu byte whose high nibble is 0xF marks a free slot.
+                            if (((menu[offset] & 0xf0) >> 4) == 0x0f)
+                            {
+                                menuAdr = (ushort)((((offset + 2) >> 1) << 8) & 0xffff);
+                                offset += 2;
+                                // Setting 64 exceeds any endchip, so the outer search loop stops.
+                                // actchip keeps the real chip.
+                                chip = 64; //oddelovac aby se porusil while
+                                break;
+                            }
+                        }
+                    }
+                    //vratím chip na aktualní blok - zobrazovací
+                    chip = actchip;
+
+                    if (chip == 63 && offset == menu.Length && fLenght > 0)
+                    {
+                        MessageBox.Show("Flashdisk je již zaplněn. Nelze dál nahrávat.");
+                        break;
+                    }
+
+                    //navigace do dalšího záznamu
+                    ushort adbsection = (ushort)(0x8000 | index);
+                    byte[] nextsec = new byte[] { (byte)(adbsection >> 8), (byte)adbsection };
+                    ebios.WriteMem(chip, (ushort)(menuAdr >> 8), 2, nextsec);
+
+                    //jména a adresy
+                    byte[] nextsection = new byte[4];
+
+                    // The file name without its four-character extension must be numeric. For
+                    // example, "12.chp" gives 12.
+                    ushort jmeno_noveho_chipu = Convert.ToUInt16(chipinfo.Name.Remove(chipinfo.Name.Length - 4, 4));
+                    nextsection[0] = (byte)(jmeno_noveho_chipu >> 8);
+                    nextsection[1] = (byte)jmeno_noveho_chipu;
+                    nextsection[2] = (byte)(menuOldAdr >> 8);
+                    nextsection[3] = (byte)menuOldAdr;
+
+                    ebios.WriteMem(chip, menuAdr, 4, nextsection);
+
+                    //obsah itself
+                    nextsection = new byte[bytesread + 2];
+                    // The length is stored as a count of 16-bit words. For example, 496 bytes
+                    // gives 248.
+                    nextsection[0] = (byte)((bytesread >> 1) >> 8);
+                    nextsection[1] = (byte)(bytesread >> 1);
+
+                    //prehodim usporadani bytu v cteni
+                    for (int i = 0; i < bytesread; i += 2)
+                    {
+                        pom = section[i];
+                        section[i] = section[i + 1];
+                        section[i + 1] = pom;
+                    }
+
+                    Array.Copy(section, 0, nextsection, 2, bytesread);
+                    
+                    ebios.WriteMem(chip, (ushort)(menuAdr+5), nextsection.Length, nextsection);
+
+                    menuOldAdr = index;
+                    index++;
+                    
+                    bytesread = (ushort)br.Read(section, 0, 496);
+                    this.AktualniStavPrubezny++;
+                }
+                byte[] konecsection = new byte[] { 0xff, 0xff };
+                ebios.WriteMem(chip, (ushort)(menuAdr + 2), 2, konecsection);
+            }
+            catch { }
+            finally
+            {                
+                fstream.Close();
+            }
+            
+            return true;
+        }
+    }
+}
