@@ -15,6 +15,8 @@ namespace EPservis
 
 		protected string[] cestyKSouborum;
 
+		private System.ComponentModel.Container i = null;
+
 		public FormDvojityPrubehChipy(byte[] chipy, Ebios ebios, ParametryEpis parametryEpis, NacteneKonstanty nac)
 			: base(ebios,parametryEpis,nac)
 		{			
@@ -52,6 +54,19 @@ namespace EPservis
 			}
 			base.Dispose(disposing);
 		}
+
+		#region Windows Form Designer generated code
+		private void InitializeComponent()
+		{
+			this.SuspendLayout();
+			// 
+			// FormDvojityPrubehChipy
+			// 
+			this.Name = "FormDvojityPrubehChipy";
+			this.ResumeLayout(false);
+
+		}
+		#endregion
 
 		public override bool Start()
 		{

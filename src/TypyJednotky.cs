@@ -6,6 +6,7 @@ namespace EPservis
 	public enum TypyJednotky {
 		Typ_245 = 0,
 		Typ_236 = 1,
-		Typ_Sloup = 2
+		Typ_Sloup = 2,
+		Typ_Sloupek = 3
 	}
 }
