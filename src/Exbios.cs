@@ -284,9 +284,7 @@ namespace EPservis
                 bool r = KontrolaChipSouborDlouhy(dataChipStream, chipy[0], formPrubeh, kolikZvysit, out crcOK);
                 for (int i = 0; i < chipy.Length; i++)
                 {
-                    // Here Chipy is indexed by position i, not by chip number as in
-                    // KontrolaChipVsSoubor.
-                    Chip chip = (Chip)parametryEpis.Chipy[i];
+                    Chip chip = (Chip)parametryEpis.Chipy[chipy[i]];
                     chip.CRC = crcOK;
                 }
                 dataChipStream.Close();
@@ -383,15 +381,13 @@ namespace EPservis
                 byte kolikZvysit = (byte)(100 / chipy.Length);
                 for (byte i = 0; i < chipy.Length; i++)
                 {
-                    // The existence check and GetLastWriteTime use the loop index i, but the
-                    // comparison opens chipy[i]. These name the same file only when chipy[i] == i.
-                    if (File.Exists(i + ".chp"))
+                    if (File.Exists(chipy[i] + ".chp"))
                     {
                         formPrubeh.ZobrazText = nacKonst.KONTROLA_CHIP_VS_FILE + chipy[i].ToString() + nacKonst.CHIP_END;
                         string pom;
                         // StavDataChip returns true whenever the read succeeds, whatever the
                         // state. Only a read failure skips the chip.
-                        if (StavDataChip(i, out pom, true))
+                        if (StavDataChip(chipy[i], out pom, true))
                         {
                             Stream dataChipStream=null;
                             try
@@ -413,7 +409,7 @@ namespace EPservis
                             chip.CRC = crcOK;
 
 
-                            DateTime casSouboru = File.GetLastWriteTime(i + ".chp");
+                            DateTime casSouboru = File.GetLastWriteTime(chipy[i] + ".chp");
                             // Only the date is compared: the file time is cut to midnight, so
                             // casy[i] must also be a midnight value to match.
                             DateTime casSouboruZkracen = new DateTime(casSouboru.Year, casSouboru.Month, casSouboru.Day);
@@ -423,15 +419,15 @@ namespace EPservis
                             // line, in the same string.
                             if (!crcOK)
                             {
-                                chybne.Add(i);
-                                chybneChipyStr += i;
+                                chybne.Add(chipy[i]);
+                                chybneChipyStr += chipy[i];
                                 chybneChipyStr += ", ";
                             }
                             else if (porovnani != 0)
                             {
-                                chybneChipyStr += i;
+                                chybneChipyStr += chipy[i];
                                 chybneChipyStr += "\n ";
-                                chybne.Add(i);
+                                chybne.Add(chipy[i]);
                             }
 
                             
@@ -1633,9 +1629,9 @@ namespace EPservis
                     pom = vor + (inv << 8);
                     pom2 = pom;
                     System.Threading.Thread.Sleep(100);
-                    // Each pass writes the same fixed pattern to address 0xC0. The computed
-                    // pattern pom2 and the counters ram and reset are not used in any transfer.
-                    if (!ebios.DmWrite245(0xC0, 2, 0xEF10, true)) { pom = 1; }
+                    // Each pass writes the pattern pom2 to address 0xC0. The counters ram and
+                    // reset are not used in any transfer.
+                    if (!ebios.DmWrite245(0xC0, 2, pom2, true)) { pom = 1; }
                     pom = 0;
                     if (!ebios.DmRead245(0xC0, 2, out pom, true)) { pom = 1; }
                     // The pin is recorded as faulty unless the low byte equals vor and the high

@@ -284,11 +284,13 @@ namespace EPservis
 					// Clearing ANDs with the inverted mask, e.g. 0x9 & ~0x8 = 0x1.
 					this.stavRegistru1 = this.stavRegistru1 & (~(1 << cisloBitu));
 					this.groupBox1.Text = nacKonst.RADIO_VYSTUPY+": 0x" + this.stavRegistru1.ToString("x");
+					this.episMediator.IOWrite(0x83C0, this.stavRegistru1, true);
 				}
 				if(nazevRegistru == "listView2")
 				{
 					this.stavRegistru2 =this.stavRegistru2 & (~(1 << cisloBitu));
 					this.groupBox2.Text = nacKonst.KORIS_VYSTUPY+": 0x" + this.stavRegistru2.ToString("x");
+					this.episMediator.IOWrite(0x8080, this.stavRegistru2, true);
 				}
 				if(nazevRegistru == "listView3")
 				{
