@@ -147,7 +147,7 @@ namespace EPservis
 
 					// These unit types are read as 128 blocks of 1024 bytes, 128 KiB per chip,
 					// while the address steps by 512 per block.
-					if((parametryEpis.TypJednotky == TypyJednotky.Typ_Sloup) || (parametryEpis.TypJednotky == TypyJednotky.Typ_Sloupek))
+					if((parametryEpis.TypJednotky == TypyJednotky.Typ_245) || (parametryEpis.TypJednotky == TypyJednotky.Typ_Sloup) || (parametryEpis.TypJednotky == TypyJednotky.Typ_Sloupek))
 					{
 						RozsahPrubezny = 128;
 						for(int i=0; i<128; i++)
@@ -166,7 +166,7 @@ namespace EPservis
 					}
 					else
 					{
-						// Other units are read as 32 blocks of 8192 bytes, 256 KiB per chip.
+						// Type 236 is read as 32 blocks of 8192 bytes, 256 KiB per chip.
 						RozsahPrubezny = 32;
 						for(int i=0; i<32; i++)
 						{
