@@ -160,7 +160,6 @@ namespace EPservis
 		private static void Nastav(ProgressBar ukazatel, int hodnota)
 		{
 			ukazatel.Value = Math.Max(ukazatel.Minimum, Math.Min(hodnota, ukazatel.Maximum));
-			Application.DoEvents();
 		}
 
 		public string ZobrazText
@@ -168,7 +167,6 @@ namespace EPservis
 			set
 			{
 				labelText.Text = value;
-				Application.DoEvents();
 			}
 		}
 

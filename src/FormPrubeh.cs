@@ -102,7 +102,6 @@ namespace EPservis
 			set
 			{
 				labelText.Text = value;
-				Application.DoEvents();
 			}
 		}
 
@@ -119,7 +118,8 @@ namespace EPservis
 		}
 
 		/// <summary>
-		/// Hodnotu nad Rozsah ukazatel zastavi na Rozsah; zaroven se obslouzi okno, aby slo zrusit.
+		/// Hodnotu nad Rozsah ukazatel zastavi na Rozsah. Okno obsluhuje Linka pri kazdem cteni,
+		/// takze stisk Storno se projevi i behem prace.
 		/// </summary>
 		public int AktualniStav
 		{
@@ -130,7 +130,6 @@ namespace EPservis
 			set
 			{
 				progressBar1.Value = Math.Max(progressBar1.Minimum, Math.Min(value, progressBar1.Maximum));
-				Application.DoEvents();
 			}
 		}
 
