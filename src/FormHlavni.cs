@@ -491,7 +491,7 @@ namespace EPservis
 			return hodnoty;
 		}
 
-		private void UlozHodnoty(string soubor, int[] hodnoty, string chyba)
+		internal void UlozHodnoty(string soubor, int[] hodnoty, string chyba)
 		{
 			try
 			{
@@ -698,9 +698,10 @@ namespace EPservis
 		}
 
 		/// <summary>
-		/// Nacte bloky casti A az D (0 az 3) nebo blokoveho disku (4), slozi z nich soubory a ukaze je.
+		/// Nacte bloky casti A az D (0 az 3) nebo blokoveho disku (4), slozi z nich soubory, ukaze je
+		/// a vrati je.
 		/// </summary>
-		internal void ZobrazFlashdisk(int cast)
+		internal ArrayList ZobrazFlashdisk(int cast)
 		{
 			ArrayList bloky;
 			switch (cast)
@@ -734,6 +735,7 @@ namespace EPservis
 				radek.SubItems.Add(soubor.JmenoSouboru.ToString() + ".chp");
 			}
 			souboryFlashDisku = soubory;
+			return soubory;
 		}
 
 		private void StahniFlashdisk_Click(object sender, System.EventArgs e)
