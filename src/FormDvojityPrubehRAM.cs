@@ -41,7 +41,7 @@ namespace EPservis
 			byte[] nacteno = null;
 			for (int j = 0; j < chipy.Length; j++)
 			{
-				ZobrazText = nacKonst.TEST_PAMETI_RAM + " " + nacKonst.CISLO_CHIPU + chipy[j].ToString();
+				ZobrazText = nacKonst.TEST_PAMETI_RAM + " - " + nacKonst.CISLO_CHIPU + ": " + chipy[j].ToString();
 				AktualniStavPrubezny = 0;
 				// Bloky jako ProgChip245: 1024 bytu, offset po 512 slovech.
 				for (int pozice = 0; pozice < data.Length; pozice += VELIKOST_BLOKU)
@@ -56,7 +56,7 @@ namespace EPservis
 					}
 					if (!shoda)
 					{
-						MessageBox.Show(nacKonst.CHYBA_TESTU + chipy[j].ToString(), nacKonst.CHYBA, MessageBoxButtons.OK, MessageBoxIcon.Error);
+						MessageBox.Show(nacKonst.CHYBA_TESTU + " " + nacKonst.CISLO_CHIPU + ": " + chipy[j].ToString(), nacKonst.CHYBA, MessageBoxButtons.OK, MessageBoxIcon.Error);
 						return false;
 					}
 					AktualniStavPrubezny++;

@@ -201,8 +201,8 @@ namespace EPservis
 
 		private void ZobrazStav()
 		{
-			this.Text = nacKonst.NAZEV_APLIKACE + " - " + nacKonst.STAV_KOMUNIKACE + parametryEpis.StavKomunikace
-				+ " - " + nacKonst.TYP_PAMETI + parametryEpis.TypPameti;
+			this.Text = nacKonst.NAZEV_APLIKACE + " - " + nacKonst.STAV_KOMUNIKACE + ": " + parametryEpis.StavKomunikace
+				+ " - " + nacKonst.TYP_PAMETI + ": " + parametryEpis.TypPameti;
 		}
 
 		#region Jednotka
@@ -485,7 +485,7 @@ namespace EPservis
 			}
 			catch
 			{
-				MessageBox.Show(nacKonst.CHYBNY_FORMAT_SOUBORU + soubor, nacKonst.CHYBA, MessageBoxButtons.OK, MessageBoxIcon.Error);
+				MessageBox.Show(nacKonst.CHYBNY_FORMAT_SOUBORU + " " + soubor, nacKonst.CHYBA, MessageBoxButtons.OK, MessageBoxIcon.Error);
 				return null;
 			}
 			return hodnoty;
@@ -501,7 +501,7 @@ namespace EPservis
 			}
 			catch
 			{
-				MessageBox.Show(chyba + soubor, nacKonst.CHYBA, MessageBoxButtons.OK, MessageBoxIcon.Error);
+				MessageBox.Show(chyba + " " + soubor, nacKonst.CHYBA, MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
 		}
 
@@ -594,7 +594,7 @@ namespace EPservis
 			int teplota;
 			sbyte dolniMez;
 			if (exbios.NactiTeplotu(out teplota, true, true) && exbios.NactiDolniMezTeploty(out dolniMez, true, true))
-				MessageBox.Show(nacKonst.TEPLOTA + teplota.ToString() + "\n" + nacKonst.DOLNI_MEZ + dolniMez.ToString(), nacKonst.TEPLOTA, MessageBoxButtons.OK, MessageBoxIcon.Information);
+				MessageBox.Show(nacKonst.TEPLOTA + ": " + teplota.ToString() + "\n" + nacKonst.DOLNI_MEZ + ": " + dolniMez.ToString(), nacKonst.TEPLOTA, MessageBoxButtons.OK, MessageBoxIcon.Information);
 		}
 
 		private void NastavDolniMez_Click(object sender, System.EventArgs e)
@@ -729,7 +729,7 @@ namespace EPservis
 			foreach (SouborFlashDisku soubor in soubory)
 			{
 				if (!soubor.SeradPrvky())
-					MessageBox.Show(nacKonst.FLASHDISK_CHYBA_NACITANI_SOUBORU + soubor.JmenoSouboru.ToString(), nacKonst.CHYBA, MessageBoxButtons.OK, MessageBoxIcon.Error);
+					MessageBox.Show(nacKonst.FLASHDISK_CHYBA_NACITANI_SOUBORU + " " + soubor.JmenoSouboru.ToString(), nacKonst.CHYBA, MessageBoxButtons.OK, MessageBoxIcon.Error);
 				ListViewItem radek = listViewChipy.Items.Add(soubor.BlokySouboru[0].CisloChipu.ToString());
 				radek.SubItems.Add(soubor.VelikostSouboru.ToString());
 				radek.SubItems.Add(soubor.JmenoSouboru.ToString() + ".chp");

@@ -36,7 +36,7 @@ namespace EPservis
 			}
 			catch
 			{
-				MessageBox.Show(nacKonst.CHYBNY_ADRESAR + parametryEpis.AktualniAdresar, nacKonst.CHYBA, MessageBoxButtons.OK, MessageBoxIcon.Error);
+				MessageBox.Show(nacKonst.CHYBNY_ADRESAR + " " + parametryEpis.AktualniAdresar, nacKonst.CHYBA, MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
 
 			Exbios exbios = new Exbios(parametryEpis, nacKonst);

@@ -44,7 +44,7 @@ namespace EPservis.Tests
 			{
 				File.WriteAllLines(j.par.SouborDigitPot, new string[] { "1", "x" });
 				Assert.False(okno.ZapisPotenciometry());
-				Assert.Contains(j.nac.CHYBA + "|" + j.nac.CHYBNY_FORMAT_SOUBORU + j.par.SouborDigitPot, j.zpravy);
+				Assert.Contains(j.nac.CHYBA + "|" + j.nac.CHYBNY_FORMAT_SOUBORU + " " + j.par.SouborDigitPot, j.zpravy);
 			}
 		}
 
