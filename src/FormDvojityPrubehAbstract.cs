@@ -6,21 +6,17 @@ using System.Windows.Forms;
 namespace EPservis
 {
 	/// <summary>
-	/// Okno se dvema ukazateli prubehu: celkovy a prubezny. Prace (Start) bezi jednou pri
-	/// nacteni okna; true zavre okno s OK, false s Abort.
+	/// Okno se dvema ukazateli prubehu: celkovy (ukazatel FormPrubeh) a prubezny. Prace (Start)
+	/// bezi jednou, az je okno zobrazene; true zavre okno s OK, false s Abort.
 	/// </summary>
-	public abstract class FormDvojityPrubehAbstract : System.Windows.Forms.Form
+	public abstract class FormDvojityPrubehAbstract : FormPrubeh
 	{
-		private System.Windows.Forms.Label labelText;
-		private System.Windows.Forms.ProgressBar progressBarCelkovy;
 		private System.Windows.Forms.ProgressBar progressBarPrubezny;
-		private System.Windows.Forms.Button buttonStorno;
 		/// <summary>
 		/// Required designer variable.
 		/// </summary>
 		private System.ComponentModel.Container components = null;
 		private bool poprve = true;
-		private bool konec = false;
 		private bool beziStart = false;
 		private bool uvolnitPoStartu = false;
 
@@ -69,66 +65,37 @@ namespace EPservis
 		/// </summary>
 		private void InitializeComponent()
 		{
-			this.labelText = new System.Windows.Forms.Label();
-			this.progressBarCelkovy = new System.Windows.Forms.ProgressBar();
 			this.progressBarPrubezny = new System.Windows.Forms.ProgressBar();
-			this.buttonStorno = new System.Windows.Forms.Button();
 			this.SuspendLayout();
 			// 
-			// labelText
+			// buttonStorno
 			// 
-			this.labelText.Location = new System.Drawing.Point(8, 8);
-			this.labelText.Name = "labelText";
-			this.labelText.Size = new System.Drawing.Size(356, 20);
-			this.labelText.TabIndex = 0;
-			// 
-			// progressBarCelkovy
-			// 
-			this.progressBarCelkovy.Location = new System.Drawing.Point(8, 32);
-			this.progressBarCelkovy.Name = "progressBarCelkovy";
-			this.progressBarCelkovy.Size = new System.Drawing.Size(356, 20);
-			this.progressBarCelkovy.TabIndex = 1;
+			this.buttonStorno.Location = new System.Drawing.Point(148, 92);
 			// 
 			// progressBarPrubezny
 			// 
 			this.progressBarPrubezny.Location = new System.Drawing.Point(8, 60);
 			this.progressBarPrubezny.Name = "progressBarPrubezny";
 			this.progressBarPrubezny.Size = new System.Drawing.Size(356, 20);
-			this.progressBarPrubezny.TabIndex = 2;
-			// 
-			// buttonStorno
-			// 
-			this.buttonStorno.Location = new System.Drawing.Point(148, 92);
-			this.buttonStorno.Name = "buttonStorno";
-			this.buttonStorno.Size = new System.Drawing.Size(75, 24);
-			this.buttonStorno.TabIndex = 3;
-			this.buttonStorno.Text = "Storno";
-			this.buttonStorno.Click += new System.EventHandler(this.buttonStorno_Click);
+			this.progressBarPrubezny.TabIndex = 3;
 			// 
 			// FormDvojityPrubehAbstract
 			// 
 			this.ClientSize = new System.Drawing.Size(372, 128);
-			this.ControlBox = false;
-			this.Controls.Add(this.buttonStorno);
 			this.Controls.Add(this.progressBarPrubezny);
-			this.Controls.Add(this.progressBarCelkovy);
-			this.Controls.Add(this.labelText);
-			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
 			this.Name = "FormDvojityPrubehAbstract";
-			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
-			this.Load += new System.EventHandler(this.FormDvojityPrubehAbstract_Load);
+			this.Shown += new System.EventHandler(this.FormDvojityPrubehAbstract_Shown);
 			this.ResumeLayout(false);
 
 		}
 		#endregion
 
-		private void FormDvojityPrubehAbstract_Load(object sender, System.EventArgs e)
+		private void FormDvojityPrubehAbstract_Shown(object sender, System.EventArgs e)
 		{
 			/*cyklus jde jen jednou*/
 			if(poprve)
 			{
 				poprve=false;
-				this.Show();
 				beziStart = true;
 				bool vysledek;
 				try
@@ -152,33 +119,15 @@ namespace EPservis
 				this.BeginInvoke(new MethodInvoker(this.Dispose));
 		}
 
-		private void buttonStorno_Click(object sender, System.EventArgs e)
-		{
-			konec = true;
-		}
-
-		private static void Nastav(ProgressBar ukazatel, int hodnota)
-		{
-			ukazatel.Value = Math.Max(ukazatel.Minimum, Math.Min(hodnota, ukazatel.Maximum));
-		}
-
-		public string ZobrazText
-		{
-			set
-			{
-				labelText.Text = value;
-			}
-		}
-
 		public int RozsahCelkovy
 		{
 			get
 			{
-				return progressBarCelkovy.Maximum;
+				return Rozsah;
 			}
 			set
 			{
-				progressBarCelkovy.Maximum = value;
+				Rozsah = value;
 			}
 		}
 
@@ -198,11 +147,11 @@ namespace EPservis
 		{
 			get
 			{
-				return progressBarCelkovy.Value;
+				return AktualniStav;
 			}
 			set
 			{
-				Nastav(progressBarCelkovy, value);
+				AktualniStav = value;
 			}
 		}
 
@@ -214,18 +163,7 @@ namespace EPservis
 			}
 			set
 			{
-				Nastav(progressBarPrubezny, value);
-			}
-		}
-
-		/// <summary>
-		/// True, jakmile uzivatel stiskl Storno.
-		/// </summary>
-		public bool Konec
-		{
-			get
-			{
-				return konec;
+				progressBarPrubezny.Value = Math.Max(progressBarPrubezny.Minimum, Math.Min(value, progressBarPrubezny.Maximum));
 			}
 		}
 	}

@@ -12,7 +12,7 @@ namespace EPservis
 	{
 		private System.Windows.Forms.Label labelText;
 		private System.Windows.Forms.ProgressBar progressBar1;
-		private System.Windows.Forms.Button buttonStorno;
+		protected System.Windows.Forms.Button buttonStorno;
 		/// <summary>
 		/// Required designer variable.
 		/// </summary>
