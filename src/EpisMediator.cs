@@ -223,7 +223,7 @@ namespace EPservis
 				vysledek[1] = "Stav tabla " + (adresa - '0') + ": " + odpoved[1] + (odpoved[1] == '0' ? " (v pořádku)" : " (chyba, chybí linka nebo cíl)");
 			else if (odpoved != null)
 				vysledek[1] = CHYBNA_ODPOVED + odpoved;
-			return vysledek;
+			return Zaznam(vysledek);
 		}
 
 		/// <param name="adresa">Znak adresy tabla '0'..'?' (tablo 0..15).</param>
@@ -235,7 +235,7 @@ namespace EPservis
 				vysledek[1] = "Verze tabla " + (adresa - '0') + ": " + odpoved.Substring(2);
 			else if (odpoved != null)
 				vysledek[1] = CHYBNA_ODPOVED + odpoved;
-			return vysledek;
+			return Zaznam(vysledek);
 		}
 
 		// datový telegram bez odpovědi (linka, cíl)
@@ -245,7 +245,7 @@ namespace EPservis
 			string[] vysledek = IbisDotaz(text, out odpoved);
 			if (vysledek[1] == ZADNA_ODPOVED)
 				vysledek[1] = "Odesláno, telegram je bez odpovědi";
-			return vysledek;
+			return Zaznam(vysledek);
 		}
 
 		// trojmístné číslo telegramu IBIS z textu okna ("12" i "0012" dá "012")
@@ -370,13 +370,13 @@ namespace EPservis
 			byte[] odpoved;
 			string[] vysledek = ModbusDotaz(adresa, FUNKCE_ZAPIS_REGISTRU, dotaz, out odpoved);
 			if (vysledek[1] != null)
-				return vysledek;
+				return Zaznam(vysledek);
 			// odpověď je ozvěnou dotazu
 			if (odpoved.Length == 6 && odpoved[2] == dotaz[0] && odpoved[3] == dotaz[1] && odpoved[4] == dotaz[2] && odpoved[5] == dotaz[3])
 				vysledek[1] = "Zapsáno R" + registr + "=" + hodnota;
 			else
 				vysledek[1] = CHYBNA_ODPOVED + Hex(odpoved);
-			return vysledek;
+			return Zaznam(vysledek);
 		}
 
 		private string[] CtiRegistry(AdresyModbus adresa, int zacatek, int pocet)
@@ -385,17 +385,17 @@ namespace EPservis
 			byte[] odpoved;
 			string[] vysledek = ModbusDotaz(adresa, FUNKCE_CTENI_REGISTRU, dotaz, out odpoved);
 			if (vysledek[1] != null)
-				return vysledek;
+				return Zaznam(vysledek);
 			if (odpoved.Length != 3 + 2 * pocet || odpoved[2] != 2 * pocet)
 			{
 				vysledek[1] = CHYBNA_ODPOVED + Hex(odpoved);
-				return vysledek;
+				return Zaznam(vysledek);
 			}
 			StringBuilder text = new StringBuilder();
 			for (int i = 0; i < pocet; i++)
 				text.Append((i > 0 ? " R" : "R") + (zacatek + i) + "=" + ((odpoved[3 + 2 * i] << 8) | odpoved[4 + 2 * i]));
 			vysledek[1] = text.ToString();
-			return vysledek;
+			return Zaznam(vysledek);
 		}
 
 		// Odešle rámec Modbus RTU a zkontroluje odpověď (CRC, adresu, funkci). Vrací { odeslané bajty,
@@ -491,6 +491,13 @@ namespace EPservis
 			else if (odpoved == null || odpoved.Length == 0)
 				vysledek[1] = ZADNA_ODPOVED;
 			return vysledek[1] == null;
+		}
+
+		// Okno UARTu píše do logu vysledek[0]: k odeslaným bajtům přidá, co přišlo zpět nebo co selhalo.
+		private static string[] Zaznam(string[] vysledek)
+		{
+			vysledek[0] += " → " + vysledek[1];
+			return vysledek;
 		}
 
 		private static string Hex(byte[] data)

@@ -222,8 +222,13 @@ namespace EPservis
 				MessageBox.Show(nacKonst.JEDNOTKA_EPIS_JE_JIZ_PRIPOJENA, nacKonst.INFORMACE, MessageBoxButtons.OK, MessageBoxIcon.Information);
 				return true;
 			}
+			int rychlost;
+			if (!Int32.TryParse(parametryEpis.KomunikacniRychlost, out rychlost))
+			{
+				MessageBox.Show(nacKonst.CHYBA_ZMENA_PRENOS_RYCHLOSTI + parametryEpis.KomunikacniRychlost + nacKonst.CHYBA_ZMENA_PRENOS_RYCHLOSTI_END, nacKonst.CHYBA, MessageBoxButtons.OK, MessageBoxIcon.Error);
+				return false;
+			}
 			if (!exbios.OpenCom(parametryEpis.KomunikacniPort)) return false;
-			int rychlost = Convert.ToInt32(parametryEpis.KomunikacniRychlost);
 			bool pripojeno = true;
 			if (rychlost != 57600)
 				pripojeno = exbios.SetSpeed(rychlost) && exbios.KonfigurujCom(rychlost);
@@ -306,21 +311,43 @@ namespace EPservis
 		/// <summary>
 		/// Vrati vybrane chipy, nebo null, kdyz uzivatel volbu zrusil nebo nic nevybral.
 		/// </summary>
-		private byte[] VyberChipy(string hlavicka, bool chipyDleSouboru, bool mazaniChipu, int minimum, int maximum)
+		private byte[] VyberChipy(VyberChipyForm vyber, string hlavicka)
 		{
-			VyberChipyForm vyber = new VyberChipyForm(parametryEpis, chipyDleSouboru, nacKonst, mazaniChipu);
 			vyber.TextHlavicka = hlavicka;
-			vyber.MinimumChipu = minimum;
-			vyber.MaximumChipu = maximum;
 			if (vyber.ShowDialog() != DialogResult.OK) return null;
 			ArrayList chipy = vyber.VybraneChipy();
 			if (chipy.Count == 0) return null;
 			return (byte[])chipy.ToArray(typeof(byte));
 		}
 
+		/// <summary>
+		/// Jen chipy minimum az maximum: jiny vybrany chip, nebo prazdny rozsah, odmitne s CHYBA_CHIP_MIMO_ROZSAH.
+		/// </summary>
+		internal byte[] VyberChipy(string hlavicka, bool chipyDleSouboru, bool mazaniChipu, int minimum, int maximum)
+		{
+			byte[] chipy = null;
+			bool vRozsahu = minimum <= maximum;
+			if (vRozsahu)
+			{
+				VyberChipyForm vyber = new VyberChipyForm(parametryEpis, chipyDleSouboru, nacKonst, mazaniChipu);
+				vyber.MinimumChipu = minimum;
+				vyber.MaximumChipu = maximum;
+				chipy = VyberChipy(vyber, hlavicka);
+				if (chipy == null) return null;
+				foreach (byte chip in chipy)
+					vRozsahu = vRozsahu && chip >= minimum && chip <= maximum;
+			}
+			if (!vRozsahu)
+			{
+				MessageBox.Show(nacKonst.CHYBA_CHIP_MIMO_ROZSAH, nacKonst.CHYBA, MessageBoxButtons.OK, MessageBoxIcon.Error);
+				return null;
+			}
+			return chipy;
+		}
+
 		private byte[] VyberChipy(string hlavicka, bool chipyDleSouboru, bool mazaniChipu)
 		{
-			return VyberChipy(hlavicka, chipyDleSouboru, mazaniChipu, 0, parametryEpis.PocetChipu - 1);
+			return VyberChipy(new VyberChipyForm(parametryEpis, chipyDleSouboru, nacKonst, mazaniChipu), hlavicka);
 		}
 
 		/// <summary>
@@ -385,18 +412,28 @@ namespace EPservis
 		{
 			string[] cesty = VyberSoubory(false);
 			if (cesty == null) return;
-			byte[] prvni = VyberChipy(nacKonst.HLAVICKA_PROGRAMOVANI_CHIPU, false, false);
+			// Chipy 236 jsou 0 az 15 (jako ve VyberChipyForm): stranka je horni bajt adresy a chip ma 16 stranek.
+			int posledni = parametryEpis.TypJednotky == TypyJednotky.Typ_236 ? 15 : parametryEpis.PocetChipu - 1;
+			byte[] prvni = VyberChipy(nacKonst.HLAVICKA_PROGRAMOVANI_CHIPU, false, false, 0, posledni + 1 - PocetChipuSouboru(cesty[0]));
 			if (prvni == null) return;
 			ProgramujDlouhySoubor(prvni[0], cesty[0]);
 		}
 
 		/// <summary>
-		/// Nahraje soubor od chipu prvni dal (po 128 KiB na chip) a zkontroluje ho.
+		/// Pocet chipu, ktere soubor zabere: 256 KiB na chip 236, jinak 128 KiB.
+		/// </summary>
+		private int PocetChipuSouboru(string cesta)
+		{
+			int velikost = parametryEpis.TypJednotky == TypyJednotky.Typ_236 ? Konstanty.MAX_VEL_SOUBORU_236 : Konstanty.MAX_VEL_SOUBORU_245;
+			return Math.Max((int)((new FileInfo(cesta).Length + velikost - 1) / velikost), 1);
+		}
+
+		/// <summary>
+		/// Nahraje soubor od chipu prvni dal (cely chip za chipem) a zkontroluje ho.
 		/// </summary>
 		internal void ProgramujDlouhySoubor(byte prvni, string cesta)
 		{
-			int pocet = (int)((new FileInfo(cesta).Length + Konstanty.MAX_VEL_SOUBORU_245 - 1) / Konstanty.MAX_VEL_SOUBORU_245);
-			byte[] chipy = new byte[Math.Max(pocet, 1)];
+			byte[] chipy = new byte[PocetChipuSouboru(cesta)];
 			for (int i = 0; i < chipy.Length; i++) chipy[i] = (byte)(prvni + i);
 			if (!exbios.ProgramujChipy(new byte[] { prvni }, new string[] { cesta })) return;
 			exbios.KontrolaChipVsSouborDlouhy(chipy, cesta);
@@ -638,10 +675,14 @@ namespace EPservis
 		/// <summary>
 		/// Testy zesilovacu nastavuji potenciometr na hodnotu, kterou ma jednotka prave nastavenou.
 		/// </summary>
-		private void ZobrazTesty(string textOkna, string[] testy)
+		internal void ZobrazTesty(string textOkna, string[] testy)
 		{
 			int hodnotaPot;
-			if (!exbios.ReadPot(EpisMediator.POT_VYKON_ZESILOVACE, out hodnotaPot, true)) return;
+			if (!exbios.ReadPot(EpisMediator.POT_VYKON_ZESILOVACE, out hodnotaPot, true))
+			{
+				MessageBox.Show(nacKonst.CHYBA_CTENI_POT, nacKonst.CHYBA, MessageBoxButtons.OK, MessageBoxIcon.Error);
+				return;
+			}
 			new FormKompletniTesty(new ArrayList(testy), textOkna, episMediator, parametryEpis, hodnotaPot, nacKonst).ShowDialog();
 		}
 

@@ -87,20 +87,26 @@ namespace EPservis.Tests
 			Assert.Empty(j.zpravy);
 		}
 
-		[Fact]
-		public void DlouhySouborPresDvaChipy()
+		/// <summary>
+		/// Soubor o pul chipu delsi nez chip zabere dva chipy.
+		/// </summary>
+		[Theory]
+		[InlineData(TypyJednotky.Typ_245, 30, Konstanty.MAX_VEL_SOUBORU_245)]
+		[InlineData(TypyJednotky.Typ_236, 8, Konstanty.MAX_VEL_SOUBORU_236)]
+		public void DlouhySouborPresDvaChipy(TypyJednotky typ, byte prvni, int velikostChipu)
 		{
-			using (Jednotka j = new Jednotka())
+			using (Jednotka j = new Jednotka(typ))
 			using (FormHlavni okno = new FormHlavni(j.exbios, j.par, j.mediator, j.texty, j.nac))
 			{
-				byte[] data = j.Soubor("dlouhy.bin", 200000, 30);
-				okno.ProgramujDlouhySoubor(30, Path.Combine(j.adresar, "dlouhy.bin"));
-				Assert.True(((Chip)j.par.Chipy[30]).CRC);
-				Assert.True(((Chip)j.par.Chipy[31]).CRC);
+				byte[] data = j.Soubor("dlouhy.bin", velikostChipu * 3 / 2, prvni);
+				okno.ProgramujDlouhySoubor(prvni, Path.Combine(j.adresar, "dlouhy.bin"));
+				Assert.Equal(2, ((System.Windows.Forms.ListView)okno.Controls[0]).Items.Count);
+				Assert.True(((Chip)j.par.Chipy[prvni]).CRC);
+				Assert.True(((Chip)j.par.Chipy[prvni + 1]).CRC);
 				Assert.False(((Chip)j.par.Chipy[0]).CRC);
 				byte[] konec = null;
-				Assert.True(j.exbios.CtiChip(31, 0, 16, ref konec, true));
-				Assert.Equal(data[131072], konec[0]);
+				Assert.True(j.exbios.CtiChip(prvni + 1, 0, 16, ref konec, true));
+				Assert.Equal(data[velikostChipu], konec[0]);
 			}
 		}
 

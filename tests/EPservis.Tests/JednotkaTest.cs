@@ -47,6 +47,10 @@ namespace EPservis.Tests
 				Assert.False(j.par.JednotkaPripojena);
 				Assert.False(j.exbios.Alive());
 
+				j.par.KomunikacniRychlost = "abc";
+				Assert.False(okno.Pripoj());
+				Assert.Contains(j.nac.CHYBA + "|" + j.nac.CHYBA_ZMENA_PRENOS_RYCHLOSTI + "abc" + j.nac.CHYBA_ZMENA_PRENOS_RYCHLOSTI_END, j.zpravy);
+				j.par.KomunikacniRychlost = "9600";
 				j.par.KomunikacniPort = "XYZ";
 				Assert.False(okno.Pripoj());
 				Assert.Contains(j.nac.CHYBA + "|" + j.nac.CHYBA_OTEVRENI_COM, j.zpravy);

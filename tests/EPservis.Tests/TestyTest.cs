@@ -25,6 +25,11 @@ namespace EPservis.Tests
 				int pot;
 				Assert.True(j.exbios.ReadPot(EpisMediator.POT_VYKON_ZESILOVACE, out pot, true));
 				Assert.Equal(40, pot);
+
+				j.exbios.CloseCom();
+				using (FormHlavni okno = new FormHlavni(j.exbios, j.par, j.mediator, j.texty, j.nac))
+					okno.ZobrazTesty(j.nac.KOMPLETNI_TEST_ZESILOVACU, new string[0]);
+				Assert.Contains(j.nac.CHYBA + "|" + j.nac.CHYBA_CTENI_POT, j.zpravy);
 			}
 		}
 
@@ -68,10 +73,10 @@ namespace EPservis.Tests
 			{
 				j.mediator.IbisTabloLinka("12");
 				j.mediator.IbisTabloCil("45");
-				Assert.Contains("(v pořádku)", j.mediator.IbisTabloStav((byte)'3')[1]);
+				Assert.Equal("61 33 0D 20 → Stav tabla 3: 0 (v pořádku)", j.mediator.IbisTabloStav((byte)'3')[0]);
 
 				string[] zapis = j.mediator.ModbusHsOn(true);
-				Assert.Equal("01 06 00 0A 00 01 68 08", zapis[0]);
+				Assert.Equal("01 06 00 0A 00 01 68 08 → Zapsáno R10=1", zapis[0]);
 				Assert.Contains(" R10=1 ", j.mediator.ModbusVyctiRegistrIjn()[1]);
 
 				Assert.True(j.mediator.ModbusVyctiSouborPP(1, "pp.bin"));
@@ -106,6 +111,15 @@ namespace EPservis.Tests
 				Assert.True(j.exbios.CtiChip(Konstanty.KONEC_RAM, 0, 1000, ref nacteno, true));
 				Assert.Equal(new ArraySegment<byte>(data, 0, 1000), nacteno);
 				Assert.Empty(j.zpravy);
+
+				// Vyber chipu s vychozi volbou (vsechny chipy) potvrdi OK: chipy 0 az 47 nejsou RAM.
+				Timer potvrd = new Timer();
+				potvrd.Tick += delegate { foreach (Form vyber in new System.Collections.ArrayList(Application.OpenForms)) if (vyber is VyberChipyForm) vyber.DialogResult = DialogResult.OK; };
+				potvrd.Start();
+				using (FormHlavni okno = new FormHlavni(j.exbios, j.par, j.mediator, j.texty, j.nac))
+					Assert.Null(okno.VyberChipy(j.nac.TEST_PAMETI_RAM, false, false, Konstanty.ZACATEK_RAM, Konstanty.KONEC_RAM));
+				potvrd.Dispose();
+				Assert.Equal(new string[] { j.nac.CHYBA + "|" + j.nac.CHYBA_CHIP_MIMO_ROZSAH }, j.zpravy.ToArray());
 			}
 		}
 
