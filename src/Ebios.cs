@@ -546,9 +546,8 @@ namespace EPservis
 
             try
             {
-                // The date comes from the file "<chip>.chp" in the current directory, not from the
-                // stream. The size comes from the stream length.
-                soubor = File.GetLastWriteTime(chip.ToString() + ".chp");
+                // The date and the size both come from the programmed file (the stream).
+                soubor = File.GetLastWriteTime(((FileStream)dataChipStream).Name);
             }
             catch
             {

@@ -541,14 +541,12 @@ namespace EPservis
 		{
 		int port,hod;
 
-		int omez=1;
 			episMediator.IORead( FormKonektory.adrK109 ,out port, false);
 			for(int i=0;i<listView1.Items.Count;i++)
 			{
-				// Item i shows bit i of the port. Omez is the single-bit mask 1<<i, so hod is
-				// always 0 or 1. Example: port=5, i=2 gives (5&4)>>2 = 1.
-				hod=(port & omez)>>i;   // posune doleva omez
-				omez=omez*2;
+				// Each row shows the bit its label names (row D13 shows bit 13), so hod is always
+				// 0 or 1. Example: port=5, row D2 gives (5>>2)&1 = 1.
+				hod=(port >> Convert.ToInt32(listView1.Items[i].Text.Substring(1))) & 1;
 				listView1.Items[i].SubItems[3].Text=hod.ToString();
 			}
 
@@ -557,12 +555,10 @@ namespace EPservis
 		private void NactiPortK801()
 		{
 		int port,hod;
-		int omez=1;
 			episMediator.IORead( FormKonektory.adrK801 ,out port, false);
 			for(int i=0;i<listView3.Items.Count;i++)
 			{
-				hod=(port & omez)>>i;
-				omez=omez*2;
+				hod=(port >> Convert.ToInt32(listView3.Items[i].Text.Substring(1))) & 1;
 				listView3.Items[i].SubItems[3].Text=hod.ToString();
 			}
 		}
@@ -735,7 +731,7 @@ namespace EPservis
 		    if (oznacK109)
 		    {
 				button3.Text=nacKonst.SHOD_VSE;
-                episMediator.IOWrite(FormKonektory.adrK109,1279,true);
+                episMediator.IOWrite(FormKonektory.adrK109,1023,true);
 			    pom++;
 			}
 		    else

@@ -88,7 +88,7 @@ namespace EPservis.Tests
 		}
 
 		/// <summary>
-		/// Soubor o pul chipu delsi nez chip zabere dva chipy.
+		/// Soubor o pul chipu delsi nez chip zabere dva chipy; datum v chipu je datum souboru.
 		/// </summary>
 		[Theory]
 		[InlineData(TypyJednotky.Typ_245, 30, Konstanty.MAX_VEL_SOUBORU_245)]
@@ -99,6 +99,7 @@ namespace EPservis.Tests
 			using (FormHlavni okno = new FormHlavni(j.exbios, j.par, j.mediator, j.texty, j.nac))
 			{
 				byte[] data = j.Soubor("dlouhy.bin", velikostChipu * 3 / 2, prvni);
+				File.SetLastWriteTime("dlouhy.bin", new DateTime(2020, 5, 6));
 				okno.ProgramujDlouhySoubor(prvni, Path.Combine(j.adresar, "dlouhy.bin"));
 				Assert.Equal(2, ((System.Windows.Forms.ListView)okno.Controls[0]).Items.Count);
 				Assert.True(((Chip)j.par.Chipy[prvni]).CRC);
@@ -107,6 +108,10 @@ namespace EPservis.Tests
 				byte[] konec = null;
 				Assert.True(j.exbios.CtiChip(prvni + 1, 0, 16, ref konec, true));
 				Assert.Equal(data[velikostChipu], konec[0]);
+				DateTime datum;
+				int velikost;
+				Assert.True(j.exbios.NactiInfoChip(prvni, out datum, out velikost));
+				Assert.Equal(new DateTime(2020, 5, 6), datum);
 			}
 		}
 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -38,14 +39,21 @@ namespace EPservis.Tests
 		{
 			using (Jednotka j = new Jednotka())
 			{
-				Assert.True(j.exbios.IOWrite(FormKonektory.adrK109, 0x5, true));
+				Assert.True(j.exbios.IOWrite(FormKonektory.adrK109, 0x2005, true));
+				Assert.True(j.exbios.IOWrite(FormKonektory.adrK801, 0x4, true));
 				using (FormKonektory okno = new FormKonektory(j.mediator, j.texty, j.nac))
 				{
 					ListView vstupy = (ListView)okno.Controls.Find("listView1", true)[0];
 					Assert.Equal("1", vstupy.Items[0].SubItems[3].Text);
 					Assert.Equal("0", vstupy.Items[1].SubItems[3].Text);
 					Assert.Equal("1", vstupy.Items[2].SubItems[3].Text);
+					Assert.Equal("1", vstupy.Items[8].SubItems[3].Text);
+					Assert.Equal("1", ((ListView)okno.Controls.Find("listView3", true)[0]).Items[1].SubItems[3].Text);
 					Assert.Equal(j.texty.GetRegisterKey("Texty\\Jednobitove vstupy radio\\D0").ActualValue, vstupy.Items[0].SubItems[1].Text);
+					okno.GetType().GetMethod("button3_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(okno, new object[] { null, null });
+					int port;
+					Assert.True(j.exbios.IORead(FormKonektory.adrK109, out port, true));
+					Assert.Equal(0x3FF, port);
 				}
 			}
 		}
