@@ -273,7 +273,8 @@ namespace EPservis
                         offs = 0;
                         c++;
                     }
-                    jint += data.Length;
+                    // The interval counts the bytes read from the file, without the added 0xff.
+                    jint += pocet - 1;
                 }
                 else pocet = 0;
 

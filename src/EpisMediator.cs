@@ -155,12 +155,11 @@ namespace EPservis
 			else
 			{
 				ok = exbios.PropojDA(zdroj, cil, zobrazChybu, hodnotaKmit);
-				// ZAP_Z jen přidává bit k oběma stranám zapnutým v PropojDA, proto se nejdřív obě vypnou;
-				// ZAP_P ponechá jen přední stranu sám.
+				// ZAP_P i ZAP_Z jen přidávají bit k oběma stranám zapnutým v PropojDA, proto se nejdřív
+				// obě vypnou.
 				if (ok && strana != NENASTAVOVAT)
 				{
-					if (strana == Konstanty.ZAP_Z)
-						ok = exbios.VuzVneRepro(Konstanty.DA, Konstanty.VYP);
+					ok = exbios.VuzVneRepro(Konstanty.DA, Konstanty.VYP);
 					ok = ok && exbios.VuzVneRepro(Konstanty.DA, (byte)strana);
 					if (!ok)
 						Chyba(zobrazChybu, nacKonst.CHYBA_NASTAVENI_ZESILOVACU);

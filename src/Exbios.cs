@@ -161,9 +161,6 @@ namespace EPservis
                         {
                             throw new Exception(nacKonst.CHYBA_ZAPISU_INFORMACI_O_CHIPU + chipy[i].ToString());
                         }
-                        // When ZapisInfoChip fails, the exception skips this Close and the stream
-                        // stays open.
-                        dataChipStream.Close();
                     }
                     catch (Exception e)
                     {
@@ -171,6 +168,10 @@ namespace EPservis
                         // only a user cancel stops it early.
                         MessageBox.Show(e.Message, nacKonst.CHYBA, MessageBoxButtons.OK, MessageBoxIcon.Error);
 
+                    }
+                    finally
+                    {
+                        if (dataChipStream != null) dataChipStream.Close();
                     }
 
 
@@ -743,8 +744,8 @@ namespace EPservis
 
         public void OnTimeOut(object sender, EventArgs e)
         {
-            // Raising the event throws if nobody has subscribed to TimeOutOccur.
-            this.TimeOutOccur(sender, e);
+            if (this.TimeOutOccur != null)
+                this.TimeOutOccur(sender, e);
         }
 
         public void OnChipEvent(Object sender, EventArgs e)
@@ -820,9 +821,8 @@ namespace EPservis
             StreamReader soubor = null;
             try
             {
-                // This is only an existence check; the stream it opens is never closed, and the
-                // file is opened again further down.
-                File.OpenRead(slozka + "\\monitor.dat");
+                // This is only an existence check; the file is opened again further down.
+                File.OpenRead(slozka + "\\monitor.dat").Close();
             }
             catch
             {
@@ -836,14 +836,18 @@ namespace EPservis
             try
             {
                 // The user is asked to reset the unit, then the method waits up to 10000 for it to
-                // answer. An exception here is swallowed and loading goes on.
+                // answer. An exception here ends loading as an unanswered connect does.
                 if (!ebios.PripojEPIS(10000))
                 {
                     MessageBox.Show(nacKonst.JEDNOTKA_NEODPOVIDA, nacKonst.INFORMACE, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return false;
                 }
             }
-            catch { }
+            catch
+            {
+                MessageBox.Show(nacKonst.JEDNOTKA_NEODPOVIDA, nacKonst.INFORMACE, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return false;
+            }
             finally
             {
                 formText.Close();
@@ -1250,9 +1254,8 @@ namespace EPservis
                         default:
                             if (parametryEpis.VerzeHW == 48)
                                 vepAn |= 0x4000;
-                            // This &= keeps only bit 14, unlike the |= used for stav 1 and 3, so
-                            // other vepAmp bits are dropped before the write to port 903.
-                            vepAmp &= 0x4000;
+                            // Sets bit 14 and keeps the other vepAmp bits, as stav 1 and 3 do.
+                            vepAmp |= 0x4000;
                             break;
                     }
 
@@ -1949,9 +1952,9 @@ namespace EPservis
 
         #region ForDebugOnly
         /// <summary>
-        /// Shared by every PripojEpis245 call; each call adds another Elapsed handler, so after
-        /// several calls one tick runs timer_Elapsed several times. The 10 s interval here is only
-        /// a start value, since each call sets Interval before Start.
+        /// Shared by every PripojEpis245 call; each call replaces its Elapsed handler, so one tick
+        /// runs timer_Elapsed once. The 10 s interval here is only a start value, since each call
+        /// sets Interval before Start.
         /// </summary>
         System.Timers.Timer timer = new System.Timers.Timer(10000d);
         bool tick = false;
@@ -1961,6 +1964,7 @@ namespace EPservis
             // Holds the unit in reset before polling; the reset line is not released in this
             // method.
             ebios.Rst(true);
+            timer.Elapsed -= new ElapsedEventHandler(timer_Elapsed);
             timer.Elapsed += new ElapsedEventHandler(timer_Elapsed);
             timer.Interval = interval;
             timer.Start();
@@ -1998,12 +2002,11 @@ namespace EPservis
         public bool NastavRychlostUARTu(byte com, RychlostComuIbis rychlost)
         {
             // Only changes the UART when the speed differs from the stored one. The stored speed
-            // is updated before the call, so after a failed call a retry with the same speed is
-            // skipped.
+            // is updated only after a successful call, so a failed call can be retried.
             if (rychlost != parametryEpis.RychlostIbisu[com])
             {
+                if (!ebios.NastavRychlostUARTu(com, (ushort)rychlost)) return false;
                 parametryEpis.RychlostIbisu[com] = rychlost;
-                return ebios.NastavRychlostUARTu(com, (ushort)rychlost);
             }
             return true;
         }

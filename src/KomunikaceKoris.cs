@@ -39,13 +39,13 @@ namespace EPservis
 				if(data[i]!=END)
 				{
 					paket[i+vel]=data[i];
-					fcs=(Byte)(fcsTab[((fcs>>8)^data[i]) & 0xff]^((fcs<<8) & 0xff00));
+					fcs=(ushort)(fcsTab[((fcs>>8)^data[i]) & 0xff]^((fcs<<8) & 0xff00));
 					// A payload DLE is sent twice, and both copies enter the checksum.
 					if(data[i]==DLE)
 					{
 						vel++;
 						paket[i+vel]=data[i];
-						fcs=(Byte)(fcsTab[((fcs>>8)^data[i]) & 0xff]^((fcs<<8) & 0xff00));
+						fcs=(ushort)(fcsTab[((fcs>>8)^data[i]) & 0xff]^((fcs<<8) & 0xff00));
 					}
 				}
 				else
@@ -54,8 +54,8 @@ namespace EPservis
 					paket[i+vel]=DLE;
 					vel++;
 					paket[i+vel]=DNE;
-					fcs=(Byte)(fcsTab[((fcs>>8)^DLE) & 0xff]^((fcs<<8) & 0xff00));
-					fcs=(Byte)(fcsTab[((fcs>>8)^DNE) & 0xff]^((fcs<<8) & 0xff00));
+					fcs=(ushort)(fcsTab[((fcs>>8)^DLE) & 0xff]^((fcs<<8) & 0xff00));
+					fcs=(ushort)(fcsTab[((fcs>>8)^DNE) & 0xff]^((fcs<<8) & 0xff00));
 				}
 			}
 			paket[data.Length+vel]=DLE;

@@ -138,8 +138,9 @@ namespace EPservis
 				RozsahCelkovy = chipy.Length;
 				for(int j=0; j<chipy.Length; j++)
 				{
-					// One file per chip, named by the chip number with the .chp extension.
-					soubor = new FileStream(cesta+"\\"+chipy[j].ToString()+".chp", System.IO.FileMode.OpenOrCreate);
+					// One file per chip, named by the chip number with the .chp extension; an
+					// existing file of that name is truncated.
+					soubor = new FileStream(cesta+"\\"+chipy[j].ToString()+".chp", System.IO.FileMode.Create);
 
 					ZobrazText = nacKonst.NACTENI_CHIPU_DO_SOUBORU + chipy[j].ToString() + nacKonst.NACTENI_CHIPU_DO_SOUBORU_END;
 					byte[] data  = new byte[1024];
@@ -247,9 +248,10 @@ namespace EPservis
 						// Delka counts 16-bit words, so the buffer holds twice as many bytes, e.g.
 						// Delka 100 gives 200 bytes.
 						byte[]	pole = new byte[ soubor.BlokySouboru[i].Delka <<1];
-						// Data is read from 6 past the block address. ok is overwritten on each
-						// block, so the result comes from the last read.
+						// Data is read from 6 past the block address. A failed read ends the file
+						// there, and the result is false.
 						ok = ebios.ReadMem( soubor.BlokySouboru[i].CisloChipu, soubor.BlokySouboru[i].AdresaBloku + 6, soubor.BlokySouboru[i].Delka<<1, ref pole);
+						if(!ok) break;
 						// The loop moves two bytes per pass and swaps each pair, reversing the
 						// byte order of every word.
 						for(int l=0; l < pole.Length; l++)
@@ -266,6 +268,7 @@ namespace EPservis
 				catch(System.IO.IOException e)
 				{
 					System.Windows.Forms.MessageBox.Show(e.Message);
+					ok = false;
 				}
 			}
 			return ok;

@@ -178,7 +178,7 @@ namespace EPservis
 
 		[DllImport("kernel32.dll")]
 		private static extern 
-			bool EscapeCommFunction(	int hFile, long ifunc);
+			bool EscapeCommFunction(	int hFile, uint ifunc);
 		//=============================================================
 
 		[DllImport("kernel32.dll")]
@@ -220,12 +220,13 @@ namespace EPservis
 		public bool PrenosDat(int delka, int timeout, bool testPripojeniJednotky, bool cekaniNaOdpoved)
 		{
 			// Each attempt resends buffo and restarts the timer. A failed write returns at once
-			// without retry. Without cekaniNaOdpoved, one successful write counts as success.
+			// without retry. Without cekaniNaOdpoved, one successful write counts as success and
+			// stops the timer, since no reply will stop it.
 			int i = 0;
 			while (i < POCET_POKUSU_PRI_KOMUNIKACI)
 			{
 				if (!WritePacket(buffo,delka,timeout))return false;			//port neexistuje
-				if (!cekaniNaOdpoved)break;
+				if (!cekaniNaOdpoved){timerTimeoutu.Enabled = false; break;}
 				if (!ReadPacket())i++;
 				else break;
 			}
@@ -441,8 +442,8 @@ namespace EPservis
 			fcs = 0;
 
 			// timeout is in milliseconds and must be positive, as Timer.Interval rejects zero or
-			// less. The timer spans the write and the reply read after it, and only a good
-			// ReadPacket stops it.
+			// less. The timer spans the write and the reply read after it. A good ReadPacket stops
+			// it, and PrenosDat stops it when no reply is awaited.
 			timerTimeoutu.Interval = timeout;
 			timerTimeoutu.Enabled = true;
 			timeoutEPIS = false;
@@ -501,7 +502,10 @@ namespace EPservis
 			timeoutEPIS = false;
 			if (!ReadCom(out b1))return false;
 			if(b1 == (ushort)ACK)
+			{
+				timerTimeoutu.Enabled = false;
 				return true;
+			}
 			return false;
 		}		
 		//=============================================================
@@ -608,10 +612,10 @@ namespace EPservis
 			try                                                      
 			{
 				if(stav)
-					nastav = EscapeCommFunction(handleSerialPort, (long)ELines.SetRts);
+					nastav = EscapeCommFunction(handleSerialPort, (uint)ELines.SetRts);
 
 				else
-					nastav = EscapeCommFunction(handleSerialPort,(long)ELines.ClearRts);
+					nastav = EscapeCommFunction(handleSerialPort,(uint)ELines.ClearRts);
 			}
             catch (Exception)
 			{

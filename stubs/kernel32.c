@@ -622,7 +622,7 @@ int GetCommModemStatus(int h, int *status)
 }
 
 /* Raising RTS is the connect request: the unit answers one bare ACK. */
-int EscapeCommFunction(int h, long long f)
+int EscapeCommFunction(int h, unsigned int f)
 {
 	if (f == SETRTS && is_open(h))
 		put(ACK);

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using EPISdotNET.Registry;
 using Xunit;
@@ -86,8 +87,16 @@ namespace EPservis.Tests
 			{
 				Directory.CreateDirectory("monitor245");
 				File.WriteAllText("monitor245/monitor.dat", "@P\n0010\n0A0B0C\n0D0E0F\n#\n@D\n0020\n1234\n#\n\x1B\x1Bo\n");
+				int timeouty = 0;
+				j.exbios.TimeOutOccur += delegate { timeouty++; };
 				Assert.True(j.exbios.ZavedMonitor("monitor245"));
 				Assert.Empty(j.zpravy);
+				// Go(0) se posila bez cekani na odpoved a jednotka odpovi na pripojeni hned: ani
+				// jedno pozdeji nehlasi timeout.
+				Thread.Sleep(j.exbios.TimeoutMaly + 300);
+				Assert.True(j.exbios.PripojEpis(200));
+				Thread.Sleep(500);
+				Assert.Equal(0, timeouty);
 			}
 		}
 

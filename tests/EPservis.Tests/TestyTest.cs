@@ -26,6 +26,9 @@ namespace EPservis.Tests
 				int pot;
 				Assert.True(j.exbios.ReadPot(EpisMediator.POT_VYKON_ZESILOVACE, out pot, true));
 				Assert.Equal(40, pot);
+				Assert.True(j.exbios.VuzVneRepro(Konstanty.DA, (byte)Konstanty.ZAP_P));
+				Assert.True(j.exbios.IORead(903, out pot, true));
+				Assert.Equal(0x4000, pot);
 
 				j.exbios.CloseCom();
 				using (FormHlavni okno = new FormHlavni(j.exbios, j.par, j.mediator, j.texty, j.nac))
