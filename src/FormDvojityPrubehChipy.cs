@@ -161,11 +161,13 @@ namespace EPservis
 			// ____________________________nahrani konfigurace chipu
 			if(!this.ebios.ProgramujChip(chip, dataChipStream))
 			{											
+				dataChipStream.Close();
 				throw(new Exception(nacKonst.CHYBA_PROGRAMOVANI_CHIPU + chip.ToString() + nacKonst.CHIP_END));
 			}
 			
 			if(!this.ebios.ZapisInfoChip(chip, true, dataChipStream))
 			{											
+				dataChipStream.Close();
 				throw(new Exception(nacKonst.CHYBA_ZAPISU_INFORMACI_O_CHIPU + chip.ToString()));
 			}	
 

@@ -74,7 +74,7 @@ namespace EPservis
                 ushort offset = 0;
                 byte[] menu = new byte[510];
                 ushort bytesread = (ushort)br.Read(section, 0, 496);
-                ebios.ReadMem(chip, 0x0001, 510, ref menu);
+                if (!ebios.ReadMem(chip, 0x0001, 510, ref menu)) throw new Exception("");
 
                 while (bytesread > 0)
                 {
@@ -86,18 +86,20 @@ namespace EPservis
                     {
                         ushort uidAdr = (ushort)(menuAdr + 2);
                         byte[] uidata = new byte[] { (byte)(index >> 8), (byte)index };
-                        ebios.WriteMem(chip, uidAdr, 2, uidata);
+                        if (!ebios.WriteMem(chip, uidAdr, 2, uidata)) throw new Exception("");
                     }
 
                     //tohle je koleno no ale je to sicj jen disk
-                    while (chip < endchip)
+                    // The last chip of the section is searched too; past it the section is full.
+                    while (chip <= endchip)
                     {
                         if (offset >= menu.Length)
                         {
+                            if (chip == endchip) break;
                             chip++;
                             actchip++;
                             offset = 0;
-                            ebios.ReadMem(chip, 0x0001, 510, ref menu);
+                            if (!ebios.ReadMem(chip, 0x0001, 510, ref menu)) throw new Exception("");
                         }
                         
                         for (; offset < menu.Length; offset += 2)
@@ -114,19 +116,20 @@ namespace EPservis
                             }
                         }
                     }
-                    //vratím chip na aktualní blok - zobrazovací
-                    chip = actchip;
 
-                    if (chip == 63 && offset == menu.Length && fLenght > 0)
+                    // Without the 64 mark no free slot was found up to the section's last chip.
+                    if (chip != 64)
                     {
                         MessageBox.Show("Flashdisk je již zaplněn. Nelze dál nahrávat.");
                         break;
                     }
+                    //vratím chip na aktualní blok - zobrazovací
+                    chip = actchip;
 
                     //navigace do dalšího záznamu
                     ushort adbsection = (ushort)(0x8000 | index);
                     byte[] nextsec = new byte[] { (byte)(adbsection >> 8), (byte)adbsection };
-                    ebios.WriteMem(chip, (ushort)(menuAdr >> 8), 2, nextsec);
+                    if (!ebios.WriteMem(chip, (ushort)(menuAdr >> 8), 2, nextsec)) throw new Exception("");
 
                     //jména a adresy
                     byte[] nextsection = new byte[4];
@@ -139,9 +142,11 @@ namespace EPservis
                     nextsection[2] = (byte)(menuOldAdr >> 8);
                     nextsection[3] = (byte)menuOldAdr;
 
-                    ebios.WriteMem(chip, menuAdr, 4, nextsection);
+                    if (!ebios.WriteMem(chip, menuAdr, 4, nextsection)) throw new Exception("");
 
                     //obsah itself
+                    // An odd last byte is padded with 0xff to a whole word, so it is kept.
+                    if ((bytesread & 1) == 1) section[bytesread++] = 0xff;
                     nextsection = new byte[bytesread + 2];
                     // The length is stored as a count of 16-bit words. For example, 496 bytes
                     // gives 248.
@@ -158,7 +163,7 @@ namespace EPservis
 
                     Array.Copy(section, 0, nextsection, 2, bytesread);
                     
-                    ebios.WriteMem(chip, (ushort)(menuAdr+5), nextsection.Length, nextsection);
+                    if (!ebios.WriteMem(chip, (ushort)(menuAdr+5), nextsection.Length, nextsection)) throw new Exception("");
 
                     menuOldAdr = index;
                     index++;
@@ -167,9 +172,14 @@ namespace EPservis
                     this.AktualniStavPrubezny++;
                 }
                 byte[] konecsection = new byte[] { 0xff, 0xff };
-                ebios.WriteMem(chip, (ushort)(menuAdr + 2), 2, konecsection);
+                // Only a written block has a link to end; with none, menuAdr names no block.
+                if (index > 0 && !ebios.WriteMem(chip, (ushort)(menuAdr + 2), 2, konecsection)) throw new Exception("");
             }
-            catch { }
+            catch
+            {
+                MessageBox.Show(nacKonst.CHYBA_PRACE_SOUBOR, nacKonst.CHYBA, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return false;
+            }
             finally
             {                
                 fstream.Close();

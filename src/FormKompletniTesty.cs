@@ -334,10 +334,12 @@ namespace EPservis
 			if(nazevTestu==nacKonst.TEST_VSTUPU_RADIOSTANICE) episMediator.TestVstupuPresRS();
 		}
 		/// <summary>
-		/// Any character key, seen first through KeyPreview, advances to the next test.
+		/// Any character key, seen first through KeyPreview, advances to the next test. Space on a
+		/// focused button is left to the button, which clicks itself.
 		/// </summary>
 		private void FormKompletniTesty_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
 		{
+			if (e.KeyChar == ' ' && this.ActiveControl is Button) return;
 			DalsiTest(null,null);
 		}
 	}

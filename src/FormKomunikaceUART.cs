@@ -758,7 +758,8 @@ namespace EPservis {
 						byte ctrlByte=VyberVerziTabla();
 						prikaz=radioButtonTabloStav.Text;
 						vystup=episMediator.IbisTabloStav(ctrlByte);
-					} catch (Exception) {
+					} catch (Exception ex) {
+						MessageBox.Show(ex.Message);
 					}
 				} else if(radioButtonTabloVerze.Checked) {
 					try {
@@ -889,8 +890,8 @@ namespace EPservis {
 		}
 
 		/// <summary>
-		/// An empty path is rejected before any request is sent. Exceptions are swallowed, so a
-		/// failure that throws shows no message at all.
+		/// An empty path is rejected before any request is sent. A failure that throws shows its
+		/// message.
 		/// </summary>
 		private void button3_Click(object sender,EventArgs e) {
 
@@ -902,7 +903,8 @@ namespace EPservis {
 					} else MessageBox.Show("Nepovedlo se soubor načíst. Máte zapnutý Modbus master?","",MessageBoxButtons.OK,MessageBoxIcon.Error);
 				} else MessageBox.Show("Zadejte prosím název souboru.");
 
-			} catch (Exception) {
+			} catch (Exception ex) {
+				MessageBox.Show(ex.Message);
 			}
 
 

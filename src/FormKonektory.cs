@@ -88,6 +88,9 @@ namespace EPservis
 				{
 					components.Dispose();
 				}
+				timer1.Dispose();
+				timer2.Dispose();
+				timer3.Dispose();
 			}
 			base.Dispose( disposing );
 		}

@@ -29,7 +29,7 @@ namespace EPservis
 
 			try
 			{
-				fs = new FileStream(fileName,FileMode.Open);
+				fs = new FileStream(fileName,FileMode.Open,FileAccess.Read);
 				this.Rozsah=((int)fs.Length)/64+1;
 				vysledek=true;
 				// Same steps as FormPrubehPalMonitor, so the blocks are read where they were written.

@@ -28,7 +28,7 @@ namespace EPservis
 
 			try
 			{
-				fs = new FileStream(fileName,FileMode.Open);
+				fs = new FileStream(fileName,FileMode.Open,FileAccess.Read);
 				// One step per 64-byte block plus one; 130 bytes gives 3 steps (64, 64, 2).
 				this.Rozsah=((int)fs.Length)/64+1;
 				// Stops after the first short read, so a length that is a multiple of 64 ends with

@@ -40,7 +40,8 @@ namespace EPservis
 
 		/// <summary>
 		/// Builds the chip-choice dialog. The history list always gets five entries from
-		/// ParametryEpis, and the flash-disk option is shown only when mazaniChipu is true.
+		/// ParametryEpis, and the flash-disk option is shown only when mazaniChipu is true and the
+		/// unit is not Typ_236.
 		/// </summary>
 		public VyberChipyForm(ParametryEpis parametryJednotkyEpis, bool achipyDleSouboru, NacteneKonstanty nac, bool mazaniChipu)
 		{
@@ -56,9 +57,8 @@ namespace EPservis
 				vsechnyChipyradio.Top += 10;
 				chipyDoUpDown.Maximum = 15;				
 			}
-            // This runs after the Typ_236 branch, so mazaniChipu decides the flash-disk option's
-            // visibility even for Typ_236.
-            this.radioButtonFlashDisk.Visible = mazaniChipu;
+            // Typ_236 has no flash disk, so mazaniChipu shows the option only for other types.
+            this.radioButtonFlashDisk.Visible = mazaniChipu && this.parametryEpis.TypJednotky != TypyJednotky.Typ_236;
             this.chipyDleSouboru = achipyDleSouboru;
 
 			// Always asks for exactly five history records, indices 0 to 4.
@@ -445,13 +445,12 @@ namespace EPservis
 
 				string cosecist = listView1.SelectedItems[0].Text;
 
-				// The "all chips" history entry, unlike the radio option, always filters by the
-				// existence of .chp files.
+				// The "all chips" history entry gives the same chips as the radio option.
 				if (cosecist == nacKonst.VSECHNY_CHIPY)
 				{
-					for(i=0; i<parametryEpis.PocetChipu; i++)//vse
+					for(i=0; i < (parametryEpis.TypJednotky != TypyJednotky.Typ_236 ? parametryEpis.PocetChipuProPraci : parametryEpis.PocetChipu); i++)//vse
 					{
-						if (File.Exists(i.ToString() + ".chp"))
+						if (!chipyDleSouboru || File.Exists(i.ToString() + ".chp"))
 						{
 							chipyproVraceni.Add(i);
 						}
@@ -486,7 +485,7 @@ namespace EPservis
 
 		/// <summary>
 		/// Parses text like "1,5,12" into bytes. An empty field, as in "1,,2", or a number that
-		/// isn't a byte shows a format error. Values above PocetChipu show a range error. Either
+		/// isn't a byte shows a format error. Values from PocetChipu up show a range error. Either
 		/// error returns an empty list.
 		/// </summary>
 		public ArrayList ChipyStringToArrayList(char[] pomStr)
@@ -503,8 +502,8 @@ namespace EPservis
 					if (pomStr[i] == ',')
 					{
 						pomInt=Convert.ToByte(pomString);
-						// The check is greater-than, so the value PocetChipu itself is accepted.
-						if (pomInt > parametryEpis.PocetChipu)
+						// Chips run from 0 to PocetChipu - 1.
+						if (pomInt >= parametryEpis.PocetChipu)
 							throw new Exception("mimo");
 						chipySeznam.Add(pomInt);
 						pomString="";
@@ -517,7 +516,7 @@ namespace EPservis
 				if (pomString != "")
 				{
 					pomInt=Convert.ToByte(pomString);
-					if (pomInt > parametryEpis.PocetChipu)
+					if (pomInt >= parametryEpis.PocetChipu)
 						throw new Exception("mimo");
 					chipySeznam.Add(pomInt);
 				}

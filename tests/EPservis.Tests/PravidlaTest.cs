@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Windows.Forms;
 using Xunit;
 
 namespace EPservis.Tests
@@ -43,8 +44,30 @@ namespace EPservis.Tests
 				Assert.Equal(new object[] { (byte)1, (byte)5, (byte)12 }, vyber.ChipyStringToArrayList("1,5,12".ToCharArray()).ToArray());
 				Assert.Empty(vyber.ChipyStringToArrayList("1,,2".ToCharArray()));
 				Assert.Contains(j.nac.CHYBA + "|" + j.nac.CHYBA_FORMAT, j.zpravy);
-				Assert.Empty(vyber.ChipyStringToArrayList("70".ToCharArray()));
+				Assert.Empty(vyber.ChipyStringToArrayList("64".ToCharArray()));
 				Assert.Contains(j.nac.CHYBA + "|" + j.nac.CHYBA_CHIP_MIMO_ROZSAH, j.zpravy);
+			}
+		}
+
+		[Fact]
+		public void VsechnyChipyZHistorieAFlashdiskNa236()
+		{
+			using (Jednotka j = new Jednotka())
+			{
+				j.par.VlozNovyZaznamHistorieVyberuChipu(j.nac.VSECHNY_CHIPY);
+				using (VyberChipyForm vyber = new VyberChipyForm(j.par, false, j.nac, false))
+				{
+					vyber.Show();
+					((RadioButton)vyber.Controls.Find("radioButtonHistorie", true)[0]).Checked = true;
+					((ListView)vyber.Controls.Find("listView1", true)[0]).Items[0].Selected = true;
+					Assert.Equal(j.par.PocetChipuProPraci, vyber.VybraneChipy().Count);
+				}
+				j.par.TypJednotky = TypyJednotky.Typ_236;
+				using (VyberChipyForm vyber = new VyberChipyForm(j.par, false, j.nac, true))
+				{
+					vyber.Show();
+					Assert.False(((RadioButton)vyber.Controls.Find("radioButtonFlashDisk", true)[0]).Visible);
+				}
 			}
 		}
 	}

@@ -30,6 +30,16 @@ namespace EPservis.Tests
 				Assert.True(j.exbios.IORead(903, out pot, true));
 				Assert.Equal(0x4000, pot);
 
+				// Mezernik na tlacitku Vpred stiskne tlacitko; nahled klaves okna test nespusti.
+				j.zpravy.Clear();
+				using (FormKompletniTesty testy = new FormKompletniTesty(new System.Collections.ArrayList { j.nac.TEST_NAPETOVA_KALIBRACE }, "", j.mediator, j.par, 40, j.nac))
+				{
+					testy.Show();
+					testy.ActiveControl = (Button)testy.Controls.Find("buttonVpred", true)[0];
+					testy.GetType().GetMethod("FormKompletniTesty_KeyPress", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(testy, new object[] { null, new KeyPressEventArgs(' ') });
+					Assert.Empty(j.zpravy);
+				}
+
 				j.exbios.CloseCom();
 				using (FormHlavni okno = new FormHlavni(j.exbios, j.par, j.mediator, j.texty, j.nac))
 					okno.ZobrazTesty(j.nac.KOMPLETNI_TEST_ZESILOVACU, new string[0]);
@@ -73,6 +83,11 @@ namespace EPservis.Tests
 				Assert.Equal(0x8, port);
 				okno.listView1.Items[3].Checked = false;
 				Assert.True(j.exbios.IORead(0x83C0, out port, true));
+				Assert.Equal(0, port);
+				ListView koris = (ListView)okno.Controls.Find("listView2", true)[0];
+				koris.Items[1].Checked = true;
+				koris.Items[1].Checked = false;
+				Assert.True(j.exbios.IORead(0x8080, out port, true));
 				Assert.Equal(0, port);
 			}
 		}
