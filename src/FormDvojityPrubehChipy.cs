@@ -15,7 +15,7 @@ namespace EPservis
 
 		protected string[] cestyKSouborum;
 
-		private System.ComponentModel.Container i = null;
+		private System.ComponentModel.Container components = null;
 
 		public FormDvojityPrubehChipy(byte[] chipy, Ebios ebios, ParametryEpis parametryEpis, NacteneKonstanty nac)
 			: base(ebios,parametryEpis,nac)
@@ -47,9 +47,9 @@ namespace EPservis
 		{
 			if(disposing)
 			{
-				if (i != null) 
+				if (components != null) 
 				{
-					i.Dispose();
+					components.Dispose();
 				}
 			}
 			base.Dispose(disposing);
