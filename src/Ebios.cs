@@ -654,31 +654,31 @@ namespace EPservis
         /// <returns>False - neni pripojena jednotka - true ok.</returns>
         private bool ChipVsFile245(byte chip, Stream dataChipStream, out bool vysledek)
         {
-            byte[] buffer8KB;
+            byte[] slovo;
             int pocet = 0;
-            int stranka = 0;
-            ushort read = 0;
+            int pocetSlov = 0;
+            ushort soucet = 0;
             bool konec = false;
             byte vnChip = chip;
             int vnOffset = 0;
             if (chip == 1) chip = chip;
 
             vysledek = true;
-            buffer8KB = new byte[2];
+            slovo = new byte[2];
             int pocKont = 0;
 
             while (!konec)
             {
-                stranka = 0;
-                read = 0;
+                pocetSlov = 0;
+                soucet = 0;
 
                 // One pass covers up to 8192 words, which is 16384 bytes of the file. The unit is
                 // told the word count in bytes 5 and 6.
                 for (int j = 0; j < 8192; j++)
                 {
-                    buffer8KB[0] = 0;
-                    buffer8KB[1] = 0;
-                    pocet = dataChipStream.Read(buffer8KB, 0, 2);
+                    slovo[0] = 0;
+                    slovo[1] = 0;
+                    pocet = dataChipStream.Read(slovo, 0, 2);
                     if (pocet == 0)
                     {
                         konec = true;
@@ -686,15 +686,15 @@ namespace EPservis
                     }
                     if (pocet == 1)
                     {
-                        buffer8KB[1] = 0xff;
+                        slovo[1] = 0xff;
                     }
-                    stranka++;
+                    pocetSlov++;
                     // The checksum is a 16-bit sum of big-endian words and wraps on overflow. A
                     // trailing odd byte is paired with 0xff as the low byte.
-                    read += (ushort)(buffer8KB[1] + (buffer8KB[0] << 8));
+                    soucet += (ushort)(slovo[1] + (slovo[0] << 8));
                 }
 
-                if (stranka > 0)
+                if (pocetSlov > 0)
                 {
                     // Command 39 asks the unit for a checksum over a range. For 245 the chip goes
                     // in bytes 1 and 2 and the offset in bytes 3 and 4. The reply is little-endian
@@ -704,8 +704,8 @@ namespace EPservis
                     linka.buffo[2] = (byte)(vnChip >> 8);
                     linka.buffo[3] = (byte)vnOffset;
                     linka.buffo[4] = (byte)(vnOffset >> 8);
-                    linka.buffo[5] = (byte)stranka;
-                    linka.buffo[6] = (byte)(stranka >> 8);
+                    linka.buffo[5] = (byte)pocetSlov;
+                    linka.buffo[6] = (byte)(pocetSlov >> 8);
 
                     if (!linka.PrenosDat(7, timeoutMaly, false, true)) return false;
 
@@ -713,7 +713,7 @@ namespace EPservis
                     byte pomoc2 = linka.buffi[2];
                     // A mismatch only clears vysledek. Checking continues, and the method still
                     // returns true if the link works.
-                    if (read != (ushort)(linka.buffi[1] + 256 * linka.buffi[2]))
+                    if (soucet != (ushort)(linka.buffi[1] + 256 * linka.buffi[2]))
                         vysledek = false;
                     vnOffset += 8192;
                     // The offset grows by 8192 per pass. The ninth pass reaches 73728 and makes
@@ -737,17 +737,17 @@ namespace EPservis
         /// <returns>False - neni pripojena jednotka - true ok.</returns>
         private bool ChipVsFile245DlouhySoubor(byte chip, Stream dataChipStream, out bool vysledek)
         {
-            byte[] buffer8KB;
+            byte[] slovo;
             int pocet = 0;
-            int stranka = 0;
-            ushort read = 0;
+            int pocetSlov = 0;
+            ushort soucet = 0;
             bool konec = false;
             byte vnChip = chip;
             int vnOffset = 0;
             if (chip == 1) chip = chip;
 
             vysledek = true;
-            buffer8KB = new byte[2];
+            slovo = new byte[2];
             int pocKont = 0;
 
             int jint = 0;
@@ -763,14 +763,14 @@ namespace EPservis
 
             while (!konec)
             {
-                stranka = 0;
-                read = 0;
+                pocetSlov = 0;
+                soucet = 0;
 
                 for (int j = 0; j < 8192; j++)
                 {
-                    buffer8KB[0] = 0;
-                    buffer8KB[1] = 0;
-                    pocet = dataChipStream.Read(buffer8KB, 0, 2);
+                    slovo[0] = 0;
+                    slovo[1] = 0;
+                    pocet = dataChipStream.Read(slovo, 0, 2);
                     // aktzpoc advances by 2 per read attempt even when only 1 or 0 bytes came
                     // back. Interval switching is based on this count.
                     aktzpoc += 2;
@@ -781,27 +781,27 @@ namespace EPservis
                     }
                     if (pocet == 1)
                     {
-                        buffer8KB[1] = 0xff;
+                        slovo[1] = 0xff;
                     }
-                    stranka++;
-                    read += (ushort)(buffer8KB[1] + (buffer8KB[0] << 8));
+                    pocetSlov++;
+                    soucet += (ushort)(slovo[1] + (slovo[0] << 8));
                 }
 
-                if (stranka > 0)
+                if (pocetSlov > 0)
                 {
                     linka.buffo[0] = 39;
                     linka.buffo[1] = vnChip;
                     linka.buffo[2] = (byte)(vnChip >> 8);
                     linka.buffo[3] = (byte)vnOffset;
                     linka.buffo[4] = (byte)(vnOffset >> 8);
-                    linka.buffo[5] = (byte)stranka;
-                    linka.buffo[6] = (byte)(stranka >> 8);
+                    linka.buffo[5] = (byte)pocetSlov;
+                    linka.buffo[6] = (byte)(pocetSlov >> 8);
 
                     if (!linka.PrenosDat(7, timeoutMaly, false, true)) return false;
 
                     byte pomoc1 = linka.buffi[1];
                     byte pomoc2 = linka.buffi[2];
-                    if (read != (ushort)(linka.buffi[1] + 256 * linka.buffi[2]))
+                    if (soucet != (ushort)(linka.buffi[1] + 256 * linka.buffi[2]))
                         vysledek = false;
                     vnOffset += 8192;
                     if (vnOffset > 65536)
