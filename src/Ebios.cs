@@ -138,12 +138,9 @@ namespace EPservis
         /// <returns>False - kdyz neni epis pripojen - true ok.</returns>
         private bool SmazChip_2_4_MB(byte chip)
         {
-            byte vnitrniChip = 0;
-
-            vnitrniChip = chip;
-                // Each logical chip maps to four unit chips: chip 1 erases 4, 5, 6 and 7. The
-                // product is cast to byte, so chip 64 and above wraps around.
-                vnitrniChip = (byte)(4 * vnitrniChip);
+            // Each logical chip maps to four unit chips: chip 1 erases 4, 5, 6 and 7. The
+            // product is cast to byte, so chip 64 and above wraps around.
+            byte vnitrniChip = (byte)(4 * chip);
 
             for (int i = 0; i < 4; i++)
             {
@@ -238,7 +235,6 @@ namespace EPservis
             byte[] data = new byte[1024 + 76];
 
             int jint = 0;
-            int nint = 0;
             int velikostIntervalu = 0;
             // Files are split into 131072-byte intervals, one chip each. The last interval is
             // whatever remains, so files up to 128 KB fit in a single interval.
@@ -282,7 +278,6 @@ namespace EPservis
                 // interval size is computed from the stream length.
                 if (!(jint < velikostIntervalu))
                 {
-                    nint += jint;
                     jint = 0;
                     c++;
                     offs = 0;
@@ -500,8 +495,7 @@ namespace EPservis
             {
                 // A record cleared by SmazInfoChip (all zero) has day and month 0. The DateTime
                 // constructor throws on it, so a cleared or corrupt record returns false.
-                DateTime ctanyDatum = new DateTime(rokL + (rokH << 8), mesic, den);
-                dateTimeSoubor = ctanyDatum;
+                dateTimeSoubor = new DateTime(rokL + (rokH << 8), mesic, den);
                 // The size is 24-bit, so at most 16777215 bytes are recorded.
                 velikost = velL + (velM << 8) + (velH << 16);
                 return true;
@@ -542,8 +536,7 @@ namespace EPservis
         public bool ZapisInfoChip(int chip, bool zobrazChybuOtevreni, Stream dataChipStream)
         {
             DateTime soubor;
-            int velSou = 0;
-            velSou = (int)dataChipStream.Length;
+            int velSou = (int)dataChipStream.Length;
 
             try
             {
@@ -665,7 +658,6 @@ namespace EPservis
 
             vysledek = true;
             slovo = new byte[2];
-            int pocKont = 0;
 
             while (!konec)
             {
@@ -709,8 +701,6 @@ namespace EPservis
 
                     if (!linka.PrenosDat(7, timeoutMaly, false, true)) return false;
 
-                    byte pomoc1 = linka.buffi[1];
-                    byte pomoc2 = linka.buffi[2];
                     // A mismatch only clears vysledek. Checking continues, and the method still
                     // returns true if the link works.
                     if (soucet != (ushort)(linka.buffi[1] + 256 * linka.buffi[2]))
@@ -722,7 +712,6 @@ namespace EPservis
                     {
                         return false;
                     }
-                    pocKont++;
                 }
             }
             return true;
@@ -748,7 +737,6 @@ namespace EPservis
 
             vysledek = true;
             slovo = new byte[2];
-            int pocKont = 0;
 
             int jint = 0;
             int velikostIntervalu = 0;
@@ -799,8 +787,6 @@ namespace EPservis
 
                     if (!linka.PrenosDat(7, timeoutMaly, false, true)) return false;
 
-                    byte pomoc1 = linka.buffi[1];
-                    byte pomoc2 = linka.buffi[2];
                     if (soucet != (ushort)(linka.buffi[1] + 256 * linka.buffi[2]))
                         vysledek = false;
                     vnOffset += 8192;
@@ -808,7 +794,6 @@ namespace EPservis
                     {
                         return false;
                     }
-                    pocKont++;
                 }
 
                 // After each 131072-byte interval, the next chip is checked from offset 0,

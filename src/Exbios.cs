@@ -1470,7 +1470,6 @@ namespace EPservis
             {
                 int kanal = 0;
                 int vep = 0;
-                int cil1 = cil;
                 switch (zdroj)
                 {
                     case 0:
@@ -1502,7 +1501,7 @@ namespace EPservis
                     case 10: if (!ebios.SinusOff()) throw new Exception("");
                         if (!ebios.Rozpoj()) throw new Exception("");
                         #region Ochrana před radiem
-                        switch (cil1)
+                        switch (cil)
                         {
                             case 0:
                                 if (!VuzRepro(5, 0, true))
@@ -1531,7 +1530,7 @@ namespace EPservis
                 #region Ochrana před radiem
                 // The output stage for cil is switched on only after port 902 is set and before
                 // the matrix is connected. cil 3 has no stage to enable.
-                switch (cil1)
+                switch (cil)
                 {
                     case 0:
                         if (!VuzRepro(5, 1, true))
@@ -1612,7 +1611,6 @@ namespace EPservis
             byte inv = 0xEE;
             ArrayList piny = new ArrayList();
             int pom = 0;
-            int pom2 = 0;
             formPrubeh.Show();
             int reset = 0;
             int ram = 0xC0;
@@ -1630,11 +1628,10 @@ namespace EPservis
                 else
                 {
                     pom = vor + (inv << 8);
-                    pom2 = pom;
                     System.Threading.Thread.Sleep(100);
-                    // Each pass writes the pattern pom2 to address 0xC0. The counters ram and
+                    // Each pass writes the pattern pom to address 0xC0. The counters ram and
                     // reset are not used in any transfer.
-                    if (!ebios.DmWrite245(0xC0, 2, pom2, true)) { pom = 1; }
+                    if (!ebios.DmWrite245(0xC0, 2, pom, true)) { pom = 1; }
                     pom = 0;
                     if (!ebios.DmRead245(0xC0, 2, out pom, true)) { pom = 1; }
                     // The pin is recorded as faulty unless the low byte equals vor and the high

@@ -122,16 +122,14 @@ namespace EPservis
 
 		private bool ProgramujChip(System.Byte chip)
 		{
-			Stream dataChipStream=null;
-			dataChipStream = File.Open(chip.ToString() +".chp", FileMode.Open);
+			Stream dataChipStream = File.Open(chip.ToString() +".chp", FileMode.Open);
 			
 		   return this.NahrajChip(dataChipStream, chip);
 		}	
 
 		private bool ProgramujChip(System.Byte chip, string cesta)
 		{
-			Stream dataChipStream=null;
-			dataChipStream = File.Open(cesta, FileMode.Open);
+			Stream dataChipStream = File.Open(cesta, FileMode.Open);
 		
 			return this.NahrajChip(dataChipStream, chip);
 		}			

@@ -63,7 +63,6 @@ namespace EPservis
             
             try
             {
-                int fLenght = (int)chipinfo.Length;
                 BinaryReader br = new BinaryReader(fstream);
                 ushort menuAdr = 0;
                 ushort index = 0;
@@ -78,8 +77,6 @@ namespace EPservis
 
                 while (bytesread > 0)
                 {
-                    fLenght -= bytesread;
-
                     // From the second block on, the current index is written into the previous
                     // entry's link field at menuAdr+2.
                     if (index > 0)

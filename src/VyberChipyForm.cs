@@ -425,7 +425,6 @@ namespace EPservis
 			else
 				if (radioButtonChipyJednotlive.Checked)
 			{
-				chipyStr = new char[textBox1.TextLength];
 				chipyStr = textBox1.Text.ToCharArray();
 
 				chipyproVraceni = ChipyStringToArrayList(chipyStr);
@@ -458,7 +457,6 @@ namespace EPservis
 					return chipyproVraceni;
 				}
 
-				chipyStr = new char[cosecist.Length];
 				chipyStr = cosecist.ToCharArray();
 
 				chipyproVraceni = ChipyStringToArrayList(chipyStr);

@@ -558,9 +558,7 @@ namespace EPservis
 			dcb.Bity = 4096 + 128 + 4 + 1;	//wceMode = fBinary		wce&win98SE
 
 
-			int success = 0;			//result of function
-
-			success = SetCommState(handleSerialPort, ref dcb);
+			int success = SetCommState(handleSerialPort, ref dcb);			//result of function
 			if (success == 0)	//Incorrect port parameters
 			{
 				return false;
