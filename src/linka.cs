@@ -386,7 +386,7 @@ namespace EPservis
 			// fcs. Everything from the byte after SYN through the closing DLE and ETX is.
 			if (!ReadCom(out b))return false;						//read first byte of CRC
 			if (!ReadCom(out t0))return false;						//read second byte of CRC
-			if(!(fcs == (UInt16)((UInt16)t0 + (UInt16)((UInt16)b<<8))))return false; //wrong CRC
+			if(!(fcs == t0 + (b<<8)))return false; //wrong CRC
 			// cmd is checked only after the CRC, so a corrupt packet and a non-ACK reply both
 			// return false and cost a retry. The timer keeps running in both cases.
 			if(!(cmd == ACK))return false;		//negativni odpoved z EPIS
@@ -501,7 +501,7 @@ namespace EPservis
 			timerTimeoutu.Enabled = true;
 			timeoutEPIS = false;
 			if (!ReadCom(out b1))return false;
-			if(b1 == (ushort)ACK)
+			if(b1 == ACK)
 			{
 				timerTimeoutu.Enabled = false;
 				return true;
