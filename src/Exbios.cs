@@ -1087,17 +1087,17 @@ namespace EPservis
         {
             // Disconnect each of the three outputs through the zdroj 10 path, then switch off the
             // car speaker route. This stops at the first failure.
-            if (!PropojDA(10, 0, true, 4)) return false;
-            if (!PropojDA(10, 1, true, 4)) return false;
-            if (!PropojDA(10, 2, true, 4)) return false;
-            if (!VuzRepro(10, 0, true)) return false;
+            if (!PropojDA(Konstanty.PZRUS, 0, true, 4)) return false;
+            if (!PropojDA(Konstanty.PZRUS, 1, true, 4)) return false;
+            if (!PropojDA(Konstanty.PZRUS, 2, true, 4)) return false;
+            if (!VuzRepro(Konstanty.PZRUS, Konstanty.VYP, true)) return false;
             return true;
         }
 
         public bool RadioOut(byte zdroj)
         {
             #region Ochrana před radiem
-            if (zdroj == 10)
+            if (zdroj == Konstanty.PZRUS)
             {
                 switch (parametryEpis.VerzeHW)
                 {
@@ -1137,7 +1137,7 @@ namespace EPservis
             // vepAn, vepSp and vepAmp are shadow copies of output ports 900, 901 and 903. Each
             // method changes only its own bits and then rewrites the whole word, so the fields
             // must stay in step with the unit. They start at 0 and are never read back.
-            if (!ebios.IOWrite(900, vepAn)) return false;
+            if (!ebios.IOWrite(Konstanty.EPIS_ANALOG, vepAn)) return false;
             #endregion
             return true;
         }
@@ -1145,7 +1145,7 @@ namespace EPservis
         public bool RidicRepro(byte zdroj, byte stav, byte zdrojRadio)
         {
             int vep = 0;
-            if (stav == 1)
+            if (stav == Konstanty.ZAP)
             {
                 switch (parametryEpis.VerzeHW)
                 {
@@ -1181,7 +1181,7 @@ namespace EPservis
                 }
             }
 
-            if (zdroj == 6)
+            if (zdroj == Konstanty.RADIO)
             {
                 switch (parametryEpis.VerzeHW)
                 {
@@ -1207,11 +1207,11 @@ namespace EPservis
             switch (parametryEpis.VerzeHW)
             {
                 case 3:
-                    if (!ebios.IOWrite(192, vep)) return false;
+                    if (!ebios.IOWrite(Konstanty.CPAN, vep)) return false;
                     break;
                 default:
-                    if (!ebios.IOWrite(900, vepAn)) return false;
-                    if (!ebios.IOWrite(901, vepSp)) return false;
+                    if (!ebios.IOWrite(Konstanty.EPIS_ANALOG, vepAn)) return false;
+                    if (!ebios.IOWrite(Konstanty.EPIS_SPEAKER, vepSp)) return false;
                     break;
             }
 
@@ -1224,7 +1224,7 @@ namespace EPservis
             int vep = 0;
             switch (stav)
             {
-                case 0:
+                case Konstanty.VYP:
                     switch (parametryEpis.VerzeHW)
                     {
                         case 3:
@@ -1245,7 +1245,7 @@ namespace EPservis
                             break;
                     }
                     break;
-                case 2:
+                case Konstanty.ZAP_P:
                     switch (parametryEpis.VerzeHW)
                     {
                         case 3:
@@ -1264,11 +1264,11 @@ namespace EPservis
                         case 3:
                             break;
                         default:
-                            if (!ebios.IOWrite(903, vepAmp)) return false;
+                            if (!ebios.IOWrite(Konstanty.EP_AMLIF, vepAmp)) return false;
                             break;
                     }
                     break;
-                case 3:
+                case Konstanty.ZAP_Z:
                     switch (parametryEpis.VerzeHW)
                     {
                         case 3:
@@ -1287,11 +1287,11 @@ namespace EPservis
                         case 3:
                             break;
                         default:
-                            if (!ebios.IOWrite(903, vepAmp)) return false;
+                            if (!ebios.IOWrite(Konstanty.EP_AMLIF, vepAmp)) return false;
                             break;
                     }
                     break;
-                case 1:
+                case Konstanty.ZAP:
                     switch (parametryEpis.VerzeHW)
                     {
                         case 3:
@@ -1311,7 +1311,7 @@ namespace EPservis
                         case 3:
                             break;
                         default:
-                            if (!ebios.IOWrite(903, vepAmp)) return false;
+                            if (!ebios.IOWrite(Konstanty.EP_AMLIF, vepAmp)) return false;
                             break;
                     }
                     break;
@@ -1320,7 +1320,7 @@ namespace EPservis
 
 
 
-            if (zdroj == 10)
+            if (zdroj == Konstanty.PZRUS)
             {
                 switch (parametryEpis.VerzeHW)
                 {
@@ -1353,13 +1353,13 @@ namespace EPservis
             switch (parametryEpis.VerzeHW)
             {
                 case 3:
-                    if (!ebios.IOWrite(192, vep)) return false;
+                    if (!ebios.IOWrite(Konstanty.CPAN, vep)) return false;
                     break;
                 default:
 
-                    if (!ebios.IOWrite(900, vepAn)) return false;
-                    if (!ebios.IOWrite(903, vepAmp)) return false;
-                    if (!ebios.IOWrite(901, vepSp)) return false;
+                    if (!ebios.IOWrite(Konstanty.EPIS_ANALOG, vepAn)) return false;
+                    if (!ebios.IOWrite(Konstanty.EP_AMLIF, vepAmp)) return false;
+                    if (!ebios.IOWrite(Konstanty.EPIS_SPEAKER, vepSp)) return false;
                     break;
             }
 
@@ -1369,7 +1369,7 @@ namespace EPservis
         public bool VuzRepro(byte zdroj, byte stav, bool zobrazChybu)
         {
             int vep = 0;
-            if (stav == 1)
+            if (stav == Konstanty.ZAP)
             {
                 switch (parametryEpis.VerzeHW)
                 {
@@ -1409,7 +1409,7 @@ namespace EPservis
                 }
             }
 
-            if (zdroj == 10)
+            if (zdroj == Konstanty.PZRUS)
             {
                 switch (parametryEpis.VerzeHW)
                 {
@@ -1444,12 +1444,12 @@ namespace EPservis
                 switch (parametryEpis.VerzeHW)
                 {
                     case 3:
-                        if (!ebios.IOWrite(192, vep)) throw new Exception();
+                        if (!ebios.IOWrite(Konstanty.CPAN, vep)) throw new Exception();
                         break;
                     default:
-                        if (!ebios.IOWrite(900, vepAn)) throw new Exception();
-                        if (!ebios.IOWrite(903, vepAmp)) throw new Exception();
-                        if (!ebios.IOWrite(901, vepSp)) throw new Exception();
+                        if (!ebios.IOWrite(Konstanty.EPIS_ANALOG, vepAn)) throw new Exception();
+                        if (!ebios.IOWrite(Konstanty.EP_AMLIF, vepAmp)) throw new Exception();
+                        if (!ebios.IOWrite(Konstanty.EPIS_SPEAKER, vepSp)) throw new Exception();
                         break;
                 }
 
@@ -1472,7 +1472,7 @@ namespace EPservis
                 int vep = 0;
                 switch (zdroj)
                 {
-                    case 0:
+                    case Konstanty.PMIKRO:
                         kanal = 0;
                         // Sources 0–7 become matrix input 0, and the DA channel is picked through
                         // port 902 with a non-linear order, e.g. source 1 uses channel 4 and
@@ -1483,34 +1483,34 @@ namespace EPservis
                             vep |= 0x4000;
                         }
                         break;
-                    case 1: kanal = 4; zdroj = 0; break;
-                    case 2: kanal = 2; zdroj = 0; break;
-                    case 3: kanal = 6; zdroj = 0; break;
-                    case 4: kanal = 1; zdroj = 0; break;
-                    case 5: kanal = 5; zdroj = 0; break;
-                    case 6: kanal = 3; zdroj = 0; break;
-                    case 7: kanal = 7; zdroj = 0; break;
-                    case 8: zdroj = 1; break;
+                    case Konstanty.PRUCHM: kanal = 4; zdroj = 0; break;
+                    case Konstanty.PRUCHMF: kanal = 2; zdroj = 0; break;
+                    case Konstanty.PRSH: kanal = 6; zdroj = 0; break;
+                    case Konstanty.PRS: kanal = 1; zdroj = 0; break;
+                    case Konstanty.PEXT: kanal = 5; zdroj = 0; break;
+                    case Konstanty.PMER: kanal = 3; zdroj = 0; break;
+                    case Konstanty.PVUZ: kanal = 7; zdroj = 0; break;
+                    case Konstanty.PAD2: zdroj = 1; break;
                     // The sine generator is started before routing only for source 9, which is
-                    // remapped here to zdroj 2. The later check at 1446 tests zdroj == 9 after
-                    // this remap, so it never runs.
-                    case 9: zdroj = 2; if (!ebios.SinusOn(hodnotaKmit)) throw new Exception(""); break;
+                    // remapped here to zdroj 2. The check after Propoj tests zdroj == 9 after this
+                    // remap, so it never runs.
+                    case Konstanty.PSINUS: zdroj = 2; if (!ebios.SinusOn(hodnotaKmit)) throw new Exception(""); break;
                     // zdroj 10 is the disconnect request: stop the sine, break the matrix, then
                     // switch off the output chosen by cil. It returns before the port-902 and
                     // Propoj steps.
-                    case 10: if (!ebios.SinusOff()) throw new Exception("");
+                    case Konstanty.PZRUS: if (!ebios.SinusOff()) throw new Exception("");
                         if (!ebios.Rozpoj()) throw new Exception("");
                         #region Ochrana před radiem
                         switch (cil)
                         {
                             case 0:
-                                if (!VuzRepro(5, 0, true))
+                                if (!VuzRepro(Konstanty.DA, Konstanty.VYP, true))
                                     throw new Exception("");
                                 break;
-                            case 1: if (!VuzVneRepro(5, 0))
+                            case 1: if (!VuzVneRepro(Konstanty.DA, Konstanty.VYP))
                                     throw new Exception("");
                                 break;
-                            case 2: if (!RidicRepro(5, 0, 0))
+                            case 2: if (!RidicRepro(Konstanty.DA, Konstanty.VYP, 0))
                                     throw new Exception("");
                                 break;
                         }
@@ -1526,22 +1526,22 @@ namespace EPservis
                     kanal = kanal << 13;
                 }
 
-                if (!ebios.IOWrite(902, kanal)) throw new Exception("");
+                if (!ebios.IOWrite(Konstanty.EP_MUX, kanal)) throw new Exception("");
                 #region Ochrana před radiem
                 // The output stage for cil is switched on only after port 902 is set and before
                 // the matrix is connected. cil 3 has no stage to enable.
                 switch (cil)
                 {
                     case 0:
-                        if (!VuzRepro(5, 1, true))
+                        if (!VuzRepro(Konstanty.DA, Konstanty.ZAP, true))
                             throw new Exception("");
                         break;
                     case 1:
-                        if (!VuzVneRepro(5, 1))
+                        if (!VuzVneRepro(Konstanty.DA, Konstanty.ZAP))
                             throw new Exception("");
                         break;
                     case 2:
-                        if (!RidicRepro(5, 1, 0))
+                        if (!RidicRepro(Konstanty.DA, Konstanty.ZAP, 0))
                             throw new Exception("");
                         break;
                     case 3:
@@ -1554,7 +1554,7 @@ namespace EPservis
                 if (!ebios.Propoj(zdroj, cil)) throw new Exception("");
 
 
-                if (zdroj == 9) if (!ebios.SinusOn(hodnotaKmit)) throw new Exception("");
+                if (zdroj == Konstanty.PSINUS) if (!ebios.SinusOn(hodnotaKmit)) throw new Exception("");
 
                 return true;
             }
