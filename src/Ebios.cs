@@ -238,9 +238,9 @@ namespace EPservis
             int velikostIntervalu = 0;
             // Files are split into 131072-byte intervals, one chip each. The last interval is
             // whatever remains, so files up to 128 KB fit in a single interval.
-            if (dataChipStream.Length > 131072)
+            if (dataChipStream.Length > Konstanty.MAX_VEL_SOUBORU_245)
             {
-                velikostIntervalu = 131072;
+                velikostIntervalu = Konstanty.MAX_VEL_SOUBORU_245;
             }
             else velikostIntervalu = (int)dataChipStream.Length;
 
@@ -249,7 +249,7 @@ namespace EPservis
             while (pocet > 0)
             {
 
-                if (jint < 131072)
+                if (jint < Konstanty.MAX_VEL_SOUBORU_245)
                 {
                     pocet = dataChipStream.Read(data, 0, 1024);
 
@@ -281,9 +281,9 @@ namespace EPservis
                     jint = 0;
                     c++;
                     offs = 0;
-                    if (dataChipStream.Length - jint > 131072)
+                    if (dataChipStream.Length - jint > Konstanty.MAX_VEL_SOUBORU_245)
                     {
-                        velikostIntervalu = 131072;
+                        velikostIntervalu = Konstanty.MAX_VEL_SOUBORU_245;
                     }
                     else velikostIntervalu = (int)(dataChipStream.Length - jint);
                 }
@@ -742,9 +742,9 @@ namespace EPservis
             int velikostIntervalu = 0;
             int najeto = 0;
             int aktzpoc = 0;
-            if (dataChipStream.Length > 131072)
+            if (dataChipStream.Length > Konstanty.MAX_VEL_SOUBORU_245)
             {
-                velikostIntervalu = 131072;
+                velikostIntervalu = Konstanty.MAX_VEL_SOUBORU_245;
             }
             else velikostIntervalu = (int)dataChipStream.Length;
 
@@ -804,9 +804,9 @@ namespace EPservis
                     aktzpoc = 0;
                     vnChip++;
                     vnOffset = 0;
-                    if (!((dataChipStream.Length - najeto) < 131072))
+                    if (!((dataChipStream.Length - najeto) < Konstanty.MAX_VEL_SOUBORU_245))
                     {
-                        velikostIntervalu = 131072;
+                        velikostIntervalu = Konstanty.MAX_VEL_SOUBORU_245;
                     }
                     else
                     {
@@ -1571,7 +1571,7 @@ namespace EPservis
             }
             // 0xa5 in the first reply byte means the unit recognised the instruction. Otherwise
             // vysledek stays null but the method still returns true.
-            if (linka.buffi[0] == 0xa5) //instrukce byla rozpoznana
+            if (linka.buffi[0] == Linka.PACK) //instrukce byla rozpoznana
             {
                 // The reply length is little-endian. When it is 0, vysledek stays null.
                 int pocet = linka.buffi[1] | (linka.buffi[2] << 8);

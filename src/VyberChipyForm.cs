@@ -62,7 +62,7 @@ namespace EPservis
             this.chipyDleSouboru = achipyDleSouboru;
 
 			// Always asks for exactly five history records, indices 0 to 4.
-			for (int i = 0; i < 5; i++)
+			for (int i = 0; i < Konstanty.POCET_HISTORIE_VYBERU_CHIPU; i++)
 				listView1.Items.Add(parametryEpis.ZaznamHistorieVyberuChipu(i));			
 		}
 		

@@ -36,7 +36,7 @@ namespace EPservis
 		private	int			verzeHW = 0;
 		private string[]	souboryDigitPot = {"",""};
 		private string[]	souboryEEPROM = new string[2] { "", "" };
-		private int			pocetChipuProPraci = 48;
+		private int			pocetChipuProPraci = Konstanty.POCET_CHIPU_PRO_PRACI;
 		private string      slozkaMonitor245 = "";
 		private string      slozkaMonitor236 = "";
 		private string		aktAdresar ="";
@@ -65,7 +65,7 @@ namespace EPservis
 			historie = new ArrayList();
 			// The history starts full with five copies of nacKonst.VOLNE, so indexes 0 to 4 are
 			// valid from the start. nac must not be null.
-			for(int i=0; i<5;i++)
+			for(int i=0; i<Konstanty.POCET_HISTORIE_VYBERU_CHIPU;i++)
 			{
 				historie.Add(nacKonst.VOLNE);
 			}
@@ -306,7 +306,7 @@ namespace EPservis
 			// Newest first, capped at five: a sixth insert drops the entry at index 4. Duplicates
 			// are kept.
 			historie.Insert(0,chipy);
-			if(historie.Count > 5)
+			if(historie.Count > Konstanty.POCET_HISTORIE_VYBERU_CHIPU)
 			{
 				historie.RemoveAt(historie.Count-1);
 			}
