@@ -1738,9 +1738,9 @@ namespace EPservis
                 stavDat = "nulován";
                 return true;
             }
-            if (nacitani[0] == 0xF8 && nacitani[1] == 0xFF)
+            if (nacitani[0] == Konstanty.VAT_STRANKA_K_ZAPISU && nacitani[1] == Konstanty.VAT_STRANKA_SMAZANA)
             {
-                if ((chip == 50) || (parametryEpis.TypJednotky == TypyJednotky.Typ_Sloup))
+                if ((chip == Konstanty.ZAPIS_FORMATOVANO_245) || (parametryEpis.TypJednotky == TypyJednotky.Typ_Sloup))
                 {
                     stavDat = "formátován";
                     return true;
@@ -1875,7 +1875,7 @@ namespace EPservis
 
                         // The high nibble 8 marks a used entry. The low 12 bits of the word are
                         // the logical name, e.g. bytes 0x83 0x1A give LogJmeno 0x31A.
-                        if (((startChipNacteno[j] & 0xF0) >> 4) == 8)
+                        if (((startChipNacteno[j] & 0xF0) >> 4) == Konstanty.VSB_PLATNY_BLOK)
                         {
                             NactenyBlok blok = new NactenyBlok();
 
@@ -1886,10 +1886,10 @@ namespace EPservis
                             // LogJmeno and AdresaBloku set.
                             if (ebios.ReadMem(i, (j / 2) * 256, 12, ref identChip))
                             {
-                                blok.JmenoSouboru = (ushort)((0x00FF & identChip[0]) << 8 | (0x00FF & identChip[1]));
-                                blok.Predchazejici = (ushort)(((0x00FF & identChip[2]) << 8) | (0x00FF & identChip[3]));
-                                blok.Nasledujici = (ushort)((0x00FF & identChip[4]) << 8 | 0x00FF & identChip[5]);
-                                blok.Delka = (ushort)((0x00FF & identChip[10]) << 8 | (0x00FF & identChip[11]));
+                                blok.JmenoSouboru = (ushort)((0x00FF & identChip[Konstanty.FLASH_JMENO]) << 8 | (0x00FF & identChip[Konstanty.FLASH_JMENO + 1]));
+                                blok.Predchazejici = (ushort)(((0x00FF & identChip[Konstanty.FLASH_PREDCHAZEJICI]) << 8) | (0x00FF & identChip[Konstanty.FLASH_PREDCHAZEJICI + 1]));
+                                blok.Nasledujici = (ushort)((0x00FF & identChip[Konstanty.FLASH_NASLEDUJICI]) << 8 | 0x00FF & identChip[Konstanty.FLASH_NASLEDUJICI + 1]);
+                                blok.Delka = (ushort)((0x00FF & identChip[Konstanty.FLASH_POCET]) << 8 | (0x00FF & identChip[Konstanty.FLASH_POCET + 1]));
                                 blok.CisloChipu = i;
                             }
                             soubory.Add(blok);

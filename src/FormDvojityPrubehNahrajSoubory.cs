@@ -102,7 +102,7 @@ namespace EPservis
                         for (; offset < menu.Length; offset += 2)
                         {
                             // A menu byte whose high nibble is 0xF marks a free slot.
-                            if (((menu[offset] & 0xf0) >> 4) == 0x0f)
+                            if (((menu[offset] & 0xf0) >> 4) == Konstanty.VSB_VOLNY_BLOK)
                             {
                                 menuAdr = (ushort)((((offset + 2) >> 1) << 8) & 0xffff);
                                 offset += 2;
