@@ -136,7 +136,7 @@ namespace EPservis
             formPrubeh.Show();
             // Progress step per chip, e.g. 3 chips give 33. The byte cast is safe because Length
             // is at least 1 here.
-            byte vse = (byte)(100 / (chipy.Length));
+            byte kolikZvysit = (byte)(100 / (chipy.Length));
 
             try
             {
@@ -175,7 +175,7 @@ namespace EPservis
                     }
 
 
-                    formPrubeh.AktualniStav += vse;
+                    formPrubeh.AktualniStav += kolikZvysit;
 
                     if (formPrubeh.Konec)
                     {
@@ -1607,59 +1607,59 @@ namespace EPservis
         {
             FormPrubeh formPrubeh = new FormPrubeh();
             formPrubeh.ZobrazText = nacKonst.TEST_PAMETI_RAM;
-            byte vor = 0x11;
+            byte vzor = 0x11;
             byte inv = 0xEE;
             ArrayList piny = new ArrayList();
             int pom = 0;
             formPrubeh.Show();
             int reset = 0;
             int ram = 0xC0;
-            byte stra = 0;
+            byte pin = 0;
             for (byte i = 0; i < 36; i++)
             {
-                stra++;
+                pin++;
                 // Pass 18 only switches to the second bank, so 35 pins are tested, numbered 1–17
                 // and then 1–17 again.
                 if (i == 18)
                 {
                     ram = 0xC3;
-                    stra = 0;
+                    pin = 0;
                 }
                 else
                 {
-                    pom = vor + (inv << 8);
+                    pom = vzor + (inv << 8);
                     System.Threading.Thread.Sleep(100);
                     // Each pass writes the pattern pom to address 0xC0. The counters ram and
                     // reset are not used in any transfer.
                     if (!ebios.DmWrite245(0xC0, 2, pom, true)) { pom = 1; }
                     pom = 0;
                     if (!ebios.DmRead245(0xC0, 2, out pom, true)) { pom = 1; }
-                    // The pin is recorded as faulty unless the low byte equals vor and the high
+                    // The pin is recorded as faulty unless the low byte equals vzor and the high
                     // byte equals inv. On a read failure pom is set to 1, which normally fails
                     // this test.
-                    if (((byte)pom) == vor && (pom >> 8) == inv)
+                    if (((byte)pom) == vzor && (pom >> 8) == inv)
                     {
                     }
                     else
                     {
-                        piny.Add(stra);
+                        piny.Add(pin);
                     }
-                    if (vor == 0)
+                    if (vzor == 0)
                     {
-                        vor = 0x11;
+                        vzor = 0x11;
                         inv = 0xEE;
                     }
                     else
                     {
                         // The pattern walks one bit left each pass, with inv as its complement.
-                        // After the top bit, vor becomes 0; that 0 pattern is tested once, then
+                        // After the top bit, vzor becomes 0; that 0 pattern is tested once, then
                         // the pattern restarts at 0x11.
-                        vor = (byte)(vor << 1);
-                        inv = (byte)(0xFF ^ vor);
+                        vzor = (byte)(vzor << 1);
+                        inv = (byte)(0xFF ^ vzor);
                     }
                     reset = reset << 1;
                     if (reset == 0) reset = 0x02;
-                    if (stra == 16)
+                    if (pin == 16)
                     {
                         reset = 0;
                         ram++;
