@@ -6,7 +6,7 @@ using Xunit;
 namespace EPservis.Tests
 {
 	/// <summary>
-	/// Prace s chipy (ulohy 4 az 10) tak, jak je vola hlavni okno.
+	/// Prace s chipy tak, jak je vola hlavni okno.
 	/// </summary>
 	public class ChipyTest
 	{

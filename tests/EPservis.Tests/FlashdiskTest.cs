@@ -6,7 +6,7 @@ using Xunit;
 namespace EPservis.Tests
 {
 	/// <summary>
-	/// Flashdisk: nahrani, seznam a stazeni souboru (uloha 19) a retez bloku souboru.
+	/// Flashdisk: nahrani, seznam a stazeni souboru a retez bloku souboru.
 	/// </summary>
 	public class FlashdiskTest
 	{

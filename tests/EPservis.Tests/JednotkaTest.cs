@@ -9,7 +9,7 @@ using Xunit;
 namespace EPservis.Tests
 {
 	/// <summary>
-	/// Start, pripojeni a odpojeni, zavedeni monitoru (ulohy 1 az 3).
+	/// Start, pripojeni a odpojeni, zavedeni monitoru.
 	/// </summary>
 	public class JednotkaTest
 	{

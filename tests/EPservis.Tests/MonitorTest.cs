@@ -5,7 +5,7 @@ using Xunit;
 namespace EPservis.Tests
 {
 	/// <summary>
-	/// Monitor PAL (uloha 20) a okno O programu (uloha 21).
+	/// Monitor PAL a okno O programu.
 	/// </summary>
 	public class MonitorTest
 	{

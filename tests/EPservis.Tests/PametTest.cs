@@ -5,7 +5,7 @@ using Xunit;
 namespace EPservis.Tests
 {
 	/// <summary>
-	/// EEPROM, digitalni potenciometry a teplomer (ulohy 11 az 13).
+	/// EEPROM, digitalni potenciometry a teplomer.
 	/// </summary>
 	public class PametTest
 	{

@@ -6,7 +6,7 @@ using Xunit;
 namespace EPservis.Tests
 {
 	/// <summary>
-	/// Pravidla, na kterych ulohy stoji: ramec a CRC linky, volba chipu textem.
+	/// Pravidla, na kterych stoji prace s jednotkou: ramec a CRC linky, volba chipu textem.
 	/// </summary>
 	public class PravidlaTest
 	{

@@ -7,7 +7,7 @@ using Xunit;
 namespace EPservis.Tests
 {
 	/// <summary>
-	/// Kompletni testy, konektory a bitove vystupy, UART, RAM a hlasic (ulohy 14 az 18).
+	/// Kompletni testy, konektory a bitove vystupy, UART, RAM a hlasic.
 	/// </summary>
 	public class TestyTest
 	{
