@@ -535,13 +535,13 @@ namespace EPservis
         /// <returns>False - pokud neni EPIS pripojen - true ok.</returns>
         public bool ZapisInfoChip(int chip, bool zobrazChybuOtevreni, Stream dataChipStream)
         {
-            DateTime soubor;
+            DateTime casSouboru;
             int velSou = (int)dataChipStream.Length;
 
             try
             {
                 // The date and the size both come from the programmed file (the stream).
-                soubor = File.GetLastWriteTime(((FileStream)dataChipStream).Name);
+                casSouboru = File.GetLastWriteTime(((FileStream)dataChipStream).Name);
             }
             catch
             {
@@ -554,12 +554,12 @@ namespace EPservis
 
             int adresa = 511 - chip * 7;
 
-            if (!WriteEEPROM(adresa, (byte)soubor.Day, true)) return false;
-            if (!WriteEEPROM(adresa - 1, (byte)soubor.Month, true)) return false;
+            if (!WriteEEPROM(adresa, (byte)casSouboru.Day, true)) return false;
+            if (!WriteEEPROM(adresa - 1, (byte)casSouboru.Month, true)) return false;
             // The year is split into low and high bytes, for example 2024 is stored as 0xE8 and
             // 0x07.
-            if (!WriteEEPROM(adresa - 2, (byte)soubor.Year, true)) return false;
-            if (!WriteEEPROM(adresa - 3, (byte)(soubor.Year >> 8), true)) return false;
+            if (!WriteEEPROM(adresa - 2, (byte)casSouboru.Year, true)) return false;
+            if (!WriteEEPROM(adresa - 3, (byte)(casSouboru.Year >> 8), true)) return false;
             if (!WriteEEPROM(adresa - 4, (byte)velSou, true)) return false;
             if (!WriteEEPROM(adresa - 5, (byte)(velSou >> 8), true)) return false;
             // Only the low 24 bits of the size survive.

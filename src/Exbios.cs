@@ -595,7 +595,7 @@ namespace EPservis
             hodnota = 0;
             try
             {
-                int uzivatel;
+                int nacteno;
                 switch (digitpot)
                 {
                     case 0: return (ebios.ReadPot(85, 176, out hodnota)); //modulace (Levy)
@@ -618,19 +618,19 @@ namespace EPservis
                     // Pots 10 and 11 are stored inverted: the hardware value is 63 - user value,
                     // e.g. a raw 13 reads as 50. WritePot applies the same inversion, so a round
                     // trip keeps the value.
-                    case 10: uzivatel = 0;
-                        if (!ebios.ReadPot(90, 188, out uzivatel))
+                    case 10: nacteno = 0;
+                        if (!ebios.ReadPot(90, 188, out nacteno))
                             return false;
                         else
-                            hodnota = (byte)(63 - uzivatel);
+                            hodnota = (byte)(63 - nacteno);
                         return true;
                     //výkon menice maj
 
-                    case 11: uzivatel = 0;
-                        if (!ebios.ReadPot(90, 189, out uzivatel))
+                    case 11: nacteno = 0;
+                        if (!ebios.ReadPot(90, 189, out nacteno))
                             return false;
                         else
-                            hodnota = (byte)(63 - uzivatel);
+                            hodnota = (byte)(63 - nacteno);
                         return true;//výkon maj zesilovače??
 
                     default: return false;

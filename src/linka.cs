@@ -275,7 +275,7 @@ namespace EPservis
 
 		public bool ReadCom(out byte nacteno)
 		{
-			int error = -1;
+			int success = -1;
 			bCycle = true;
 			
 			const int NEOBSAZENO = 1;
@@ -295,7 +295,7 @@ namespace EPservis
 				byte[] readBuffer = new byte [numberOfBytesToRead];
 				OVERLAPPED overlapped = new OVERLAPPED();
 
-				error = ReadFile(	handleSerialPort, 
+				success = ReadFile(	handleSerialPort, 
 					readBuffer, 
 					numberOfBytesToRead, 
 					ref numberOfBytesRead, 
@@ -305,7 +305,7 @@ namespace EPservis
 				// from the UI reach bCycle.
 				Application.DoEvents();
 				// ReadFile returns 0 on failure. A successful call that read nothing just loops.
-				if(error < NEOBSAZENO)return false;
+				if(success < NEOBSAZENO)return false;
 				
 				if (numberOfBytesRead == NEOBSAZENO)
 				{
@@ -404,21 +404,21 @@ namespace EPservis
 			int numberOfBytesWritten = 0;
 			
 			OVERLAPPED overlapped = new OVERLAPPED();
-			int error;
+			int success;
 			int modemStatus = 0;
 			// Every byte needs CTS raised. If the unit holds CTS low, the write fails at once
 			// instead of waiting.
 			if(!GetCommModemStatus(handleSerialPort, ref modemStatus))return false;
 			if((modemStatus & (int)(EModemStatusBits.ClearToSendOn)) != (int)(EModemStatusBits.ClearToSendOn))return false;
 			
-			error = 
+			success = 
 				WriteFile(	handleSerialPort, 
 				theBuffer, 
 				1, 
 				ref numberOfBytesWritten, 
 				ref overlapped);		//overlapped nastaveno na strukturu a ne jeji referenci
 				
-				if (error == 0)return false;
+				if (success == 0)return false;
 				
 				return true;
 		}
