@@ -654,7 +654,6 @@ namespace EPservis
             bool konec = false;
             byte vnChip = chip;
             int vnOffset = 0;
-            if (chip == 1) chip = chip;
 
             vysledek = true;
             slovo = new byte[2];
@@ -703,7 +702,7 @@ namespace EPservis
 
                     // A mismatch only clears vysledek. Checking continues, and the method still
                     // returns true if the link works.
-                    if (soucet != (ushort)(linka.buffi[1] + 256 * linka.buffi[2]))
+                    if (soucet != linka.buffi[1] + 256 * linka.buffi[2])
                         vysledek = false;
                     vnOffset += 8192;
                     // The offset grows by 8192 per pass. The ninth pass reaches 73728 and makes
@@ -733,12 +732,10 @@ namespace EPservis
             bool konec = false;
             byte vnChip = chip;
             int vnOffset = 0;
-            if (chip == 1) chip = chip;
 
             vysledek = true;
             slovo = new byte[2];
 
-            int jint = 0;
             int velikostIntervalu = 0;
             int najeto = 0;
             int aktzpoc = 0;
@@ -787,7 +784,7 @@ namespace EPservis
 
                     if (!linka.PrenosDat(7, timeoutMaly, false, true)) return false;
 
-                    if (soucet != (ushort)(linka.buffi[1] + 256 * linka.buffi[2]))
+                    if (soucet != linka.buffi[1] + 256 * linka.buffi[2])
                         vysledek = false;
                     vnOffset += 8192;
                     if (vnOffset > 65536)
@@ -836,7 +833,6 @@ namespace EPservis
             int offset = 0;
             int cisloBloku = 0;
 
-            if (chip == 1) chip = chip;
 
             while (true)
             {

@@ -126,7 +126,7 @@ namespace EPservis
                     //navigace do dalšího záznamu
                     ushort adbsection = (ushort)(0x8000 | index);
                     byte[] nextsec = new byte[] { (byte)(adbsection >> 8), (byte)adbsection };
-                    if (!ebios.WriteMem(chip, (ushort)(menuAdr >> 8), 2, nextsec)) throw new Exception("");
+                    if (!ebios.WriteMem(chip, menuAdr >> 8, 2, nextsec)) throw new Exception("");
 
                     //jména a adresy
                     byte[] nextsection = new byte[4];

@@ -742,9 +742,6 @@ namespace EPservis {
 					}
 				} else if(radioButtonTabloCil.Checked) {
 					try {
-						// ctrlByte is computed here but not passed on, so the selected panel does
-						// not affect this command.
-						byte ctrlByte=VyberVerziTabla();
 						// The destination number gets a leading zero, while the line number is
 						// sent exactly as typed.
 						string param="0"+maskedTextBox1.Text;

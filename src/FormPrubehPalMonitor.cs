@@ -22,7 +22,7 @@ namespace EPservis
 		public override bool Start()
 		{
 			FileStream fs=null;
-			int pos=0,pocet;
+			int pos=0;
 			byte velPaketu=64;			
 			byte[] data=new byte[64];
 
