@@ -134,10 +134,10 @@ namespace EPservis
                     // The file name without its four-character extension must be numeric. For
                     // example, "12.chp" gives 12.
                     ushort jmeno_noveho_chipu = Convert.ToUInt16(chipinfo.Name.Remove(chipinfo.Name.Length - 4, 4));
-                    nextsection[0] = (byte)(jmeno_noveho_chipu >> 8);
-                    nextsection[1] = (byte)jmeno_noveho_chipu;
-                    nextsection[2] = (byte)(menuOldAdr >> 8);
-                    nextsection[3] = (byte)menuOldAdr;
+                    nextsection[Konstanty.FLASH_JMENO] = (byte)(jmeno_noveho_chipu >> 8);
+                    nextsection[Konstanty.FLASH_JMENO + 1] = (byte)jmeno_noveho_chipu;
+                    nextsection[Konstanty.FLASH_PREDCHAZEJICI] = (byte)(menuOldAdr >> 8);
+                    nextsection[Konstanty.FLASH_PREDCHAZEJICI + 1] = (byte)menuOldAdr;
 
                     if (!ebios.WriteMem(chip, menuAdr, 4, nextsection)) throw new Exception("");
 
